@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static DataOfBoard;
+using DataOfBoard;
 using static GlobalDefine;
 using Random = System.Random;
 

@@ -172,7 +172,7 @@ public class BlockPicker : MonoBehaviour {
                                 }
                                 if (_legalMove && mBoard.TryPutBlockTo(mBlockDragInfo.mHoldBlock.mBlockData.BlockID, mPutOnlyAtRow, mPutOnlyAtCol))
                                 {
-                                    mBlockDragInfo.PutDownToBoard();
+                                    mBlockDragInfo.PutDownToBoard(null);
                                     if (mPutdownBlockHandler != null)
                                     {
                                         mPutdownBlockHandler(mBlockDragInfo, mPutOnlyAtRow, mPutOnlyAtCol);
@@ -180,7 +180,7 @@ public class BlockPicker : MonoBehaviour {
                                     SoundMgr.PlaySoundEffect("BlockDown");
                                 }else
                                 {
-                                    mBlockDragInfo.PutBack();
+                                    mBlockDragInfo.PutBack(null);
                                     SoundMgr.PlaySoundEffect("BlockPutFailed");
                                 }
                                 // The drag ends here whether the snap succeeded or not, so the
@@ -192,7 +192,7 @@ public class BlockPicker : MonoBehaviour {
                         //put block to another position of the board
                         if (mBoard.TryPutBlockTo(mBlockDragInfo.mHoldBlock.mBlockData.BlockID, atRow, atCol))
                         {
-                            mBlockDragInfo.PutDownToBoard();
+                            mBlockDragInfo.PutDownToBoard(null);
                             if (mPutdownBlockHandler != null)
                             {
                                 mPutdownBlockHandler(mBlockDragInfo, atRow, atCol);
@@ -202,7 +202,7 @@ public class BlockPicker : MonoBehaviour {
                         else
                         {
                             //if put failed put the block back to its original position
-                            mBlockDragInfo.PutBack();
+                            mBlockDragInfo.PutBack(null);
                             SoundMgr.PlaySoundEffect("BlockPutFailed");
                         }
                         mBlockDragInfo = null;
@@ -211,7 +211,7 @@ public class BlockPicker : MonoBehaviour {
                         //put a block from other board  to this board
                         if(mBoard.TryAddBlock(mBlockDragInfo.mHoldBlock.mBlockData.mType, atRow, atCol, mBlockDragInfo.mHoldBlock.mBlockData.IsRed) != null)
                         {
-                            mBlockDragInfo.PutDownToBoard();
+                            mBlockDragInfo.PutDownToBoard(null);
                             if (mPutdownBlockHandler != null)
                             {
                                 mPutdownBlockHandler(mBlockDragInfo, atRow, atCol);
@@ -226,7 +226,7 @@ public class BlockPicker : MonoBehaviour {
                 else
                 {
                     //if block is out of board, put back original postion
-                    mBlockDragInfo.PutBack();
+                    mBlockDragInfo.PutBack(null);
                     mBlockDragInfo = null;
                 }
             }

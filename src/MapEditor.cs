@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-using GameMath;
 using DataOfBoard;
 using System;
 using System.Linq;

@@ -93,7 +93,7 @@ public class OnlineTimeGetGiftPanel : MonoBehaviour
         }
         else
         {
-            GlobalData.AddTipItem(mItemCount);
+            GlobalData.AddTipItem(mItemCount, GlobalDefine.EItemSource.Default);
         }
 
         Invoke("ClaimItemFinished", 1f);
@@ -113,7 +113,7 @@ public class OnlineTimeGetGiftPanel : MonoBehaviour
             }
             else
             {
-                GlobalData.AddTipItem(mItemCount*2);
+                GlobalData.AddTipItem(mItemCount*2, GlobalDefine.EItemSource.WatchAd);
             }
 
             Invoke("ClaimItemFinished", 1f);

@@ -8,6 +8,7 @@ public class OnlineTimeMainButton : MonoBehaviour
     private Vector3 mMouseDownScreenPos;
     private Vector3 mMouseDownPosAndButtonPosDiffInWorld;
     private bool mIsMouseDown = false;
+    private float mTimeFlies = 0;
 
     private RectTransform mButtonRectTransform;
     private RectTransform mParentRectTransform;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System.Text;
-using GlobalDefine;
+using static GlobalDefine;
 
 namespace DataOfBoard
 {
@@ -442,37 +442,37 @@ namespace DataOfBoard
             string ret = "";
             // The output order is fixed (h2, h3, h4, v2, v3, v4, sq2) whatever the dictionary
             // order. Each type appears at most once, and an empty board gives "".
-            if (usedTypes.Contains(EBlockType.Horizontal2_1))
+            if (usedTypes.Contains(EBlockType.H_2))
             {
                 ret += "h2";
             }
 
-            if (usedTypes.Contains(EBlockType.Horizontal3_1))
+            if (usedTypes.Contains(EBlockType.H_3))
             {
                 ret += "h3";
             }
 
-            if (usedTypes.Contains(EBlockType.Horizontal4_1))
+            if (usedTypes.Contains(EBlockType.H_4))
             {
                 ret += "h4";
             }
 
-            if (usedTypes.Contains(EBlockType.Virtical1_2))
+            if (usedTypes.Contains(EBlockType.V_2))
             {
                 ret += "v2";
             }
 
-            if (usedTypes.Contains(EBlockType.Virtical1_3))
+            if (usedTypes.Contains(EBlockType.V_3))
             {
                 ret += "v3";
             }
 
-            if (usedTypes.Contains(EBlockType.Virtical1_4))
+            if (usedTypes.Contains(EBlockType.V_4))
             {
                 ret += "v4";
             }
 
-            if (usedTypes.Contains(EBlockType.Square2_2))
+            if (usedTypes.Contains(EBlockType.SQ_2))
             {
                 ret += "sq2";
             }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GlobalDefine;
+using static GlobalDefine;
 namespace DataOfBoard
 {
     /// <summary>

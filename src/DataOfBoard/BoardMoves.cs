@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
-using GlobalDefine;
+using static GlobalDefine;
 
 namespace DataOfBoard
 {

@@ -1,0 +1,5 @@
+public enum EGameResult
+{
+    Win,
+    Lose,
+}

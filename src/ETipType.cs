@@ -1,0 +1,9 @@
+/// <summary>
+/// One tip panel per type in GameTipMgr.
+/// </summary>
+public enum ETipType
+{
+    TextOnly,
+    TextIcon,
+    Progress,
+}

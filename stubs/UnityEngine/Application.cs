@@ -1,0 +1,57 @@
+// Stand-in for Unity's Application, SystemInfo, Handheld and Debug (the engine is not available here): an Android device, logs to Console.Out.
+using System;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
+        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
+        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
+    }
+
+    public static partial class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isEditor => false;
+        public static bool runInBackground { get; set; }
+
+        /// <summary>Set by the host; English by default.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+
+        public static void LoadLevel(string name) => SceneManager.LoadScene(name);
+    }
+
+    public static partial class SystemInfo
+    {
+        public static string deviceName => Environment.MachineName;
+    }
+
+    public static partial class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
+    public static partial class Debug
+    {
+        static void Write(string kind, object message)
+        {
+            Console.Out.WriteLine("[" + kind + "] " + (message ?? "Null"));
+            Console.Out.Flush();
+        }
+
+        public static void Log(object message) => Write("Log", message);
+        public static void Log(object message, Object context) => Write("Log", message);
+        public static void LogWarning(object message) => Write("Warning", message);
+        public static void LogWarning(object message, Object context) => Write("Warning", message);
+        public static void LogError(object message) => Write("Error", message);
+        public static void LogError(object message, Object context) => Write("Error", message);
+        public static void LogException(Exception exception) => Write("Error", exception);
+    }
+}

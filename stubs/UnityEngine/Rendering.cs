@@ -1,0 +1,333 @@
+// Stand-in for Unity's rendering types: Screen, Camera, renderers, materials, GL, textures, sprites, GUI, sound and effects (the engine is not available here; nothing is drawn or played).
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static partial class Screen
+    {
+        public static int width => 720;
+        public static int height => 1280;
+    }
+
+    /// <summary>An orthographic camera: world and screen map through its position, orthographicSize and the screen size.</summary>
+    public partial class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float nearClipPlane = 0.3f;
+
+        public static Camera main => Engine.FindObjects<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+
+        float UnitsPerPixel => orthographicSize * 2f / Screen.height;
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (s.x - Screen.width / 2f) * UnitsPerPixel, c.y + (s.y - Screen.height / 2f) * UnitsPerPixel, c.z + s.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 s = WorldToScreenPoint(p);
+            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        }
+
+        /// <summary>A ray from the near plane along +z through the screen point.</summary>
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), Vector3.forward);
+    }
+
+    public partial class Renderer : Component
+    {
+        Material mMaterial;
+        [NonSerialized] bool mOwnMaterial;
+
+        public bool enabled { get; set; } = true;
+
+        /// <summary>Reading it gives this renderer its own copy of the material, as Unity does.</summary>
+        public Material material
+        {
+            get
+            {
+                if (!mOwnMaterial)
+                {
+                    mMaterial = mMaterial == null ? new Material((Shader)null) : new Material(mMaterial);
+                    mOwnMaterial = true;
+                }
+                return mMaterial;
+            }
+            set { mMaterial = value; mOwnMaterial = true; }
+        }
+
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public partial class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+
+        /// <summary>The sprite's local bounds placed by the transform's world position and lossy scale.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sprite == null)
+                {
+                    return base.bounds;
+                }
+                Bounds local = sprite.bounds;
+                Vector3 s = transform.lossyScale;
+                Vector3 size = Vector3.Scale(local.size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+                return new Bounds(transform.TransformPoint(local.center), size);
+            }
+        }
+    }
+
+    public partial class MeshRenderer : Renderer { }
+
+    public partial class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+    }
+
+    public partial class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public partial class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> mValues = new System.Collections.Generic.Dictionary<string, object>();
+
+        public Material(Shader shader) { this.shader = shader; }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            mValues = new System.Collections.Generic.Dictionary<string, object>(source.mValues);
+        }
+
+        public Shader shader { get; set; }
+
+        public void SetInt(string name, int value) { mValues[name] = value; }
+        public void SetFloat(string name, float value) { mValues[name] = value; }
+        public float GetFloat(string name) => mValues.TryGetValue(name, out object v) ? Convert.ToSingle(v) : 0f;
+        public bool SetPass(int pass) => true;
+    }
+
+    /// <summary>Immediate-mode drawing: does nothing.</summary>
+    public static partial class GL
+    {
+        public const int LINES = 1;
+
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadOrtho() { }
+        public static void Begin(int mode) { }
+        public static void End() { }
+        public static void Vertex3(float x, float y, float z) { }
+    }
+
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
+
+    public partial class Texture : Object
+    {
+        public virtual int width { get; protected set; }
+        public virtual int height { get; protected set; }
+    }
+
+    /// <summary>A real pixel array (row 0 at the bottom, as in Unity), allocated on first use.</summary>
+    public partial class Texture2D : Texture
+    {
+        Color[] mPixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            format = textureFormat;
+        }
+
+        public TextureFormat format { get; private set; }
+
+        Color[] Pixels => mPixels ?? (mPixels = new Color[width * height]);
+
+        public Color GetPixel(int x, int y)
+        {
+            x = Mathf.Clamp(x, 0, width - 1);
+            y = Mathf.Clamp(y, 0, height - 1);
+            return Pixels[y * width + x];
+        }
+
+        public void SetPixel(int x, int y, Color c)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height)
+            {
+                Pixels[y * width + x] = c;
+            }
+        }
+
+        public Color[] GetPixels() => (Color[])Pixels.Clone();
+
+        public void SetPixels(Color[] colors)
+        {
+            Array.Copy(colors, Pixels, Pixels.Length);
+        }
+
+        public void Apply() { }
+
+        /// <summary>PNG bytes through the BigGustave encoder (PNG rows run top-down).</summary>
+        public byte[] EncodeToPNG()
+        {
+            BigGustave.PngBuilder png = BigGustave.PngBuilder.Create(width, height, true);
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = Pixels[y * width + x];
+                    png.SetPixel(new BigGustave.Pixel(c.r, c.g, c.b, c.a, false), x, height - 1 - y);
+                }
+            }
+            using (MemoryStream ms = new MemoryStream())
+            {
+                png.Save(ms);
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>Reads a PNG file (used by Resources for art that exists on disk).</summary>
+        internal static Texture2D FromPngFile(string path)
+        {
+            using (FileStream fs = File.OpenRead(path))
+            {
+                BigGustave.Png png = BigGustave.Png.Open(fs);
+                Texture2D tex = new Texture2D(png.Width, png.Height);
+                for (int y = 0; y < png.Height; y++)
+                {
+                    for (int x = 0; x < png.Width; x++)
+                    {
+                        BigGustave.Pixel p = png.GetPixel(x, png.Height - 1 - y);
+                        tex.Pixels[y * png.Width + x] = new Color32(p.R, p.G, p.B, p.A);
+                    }
+                }
+                return tex;
+            }
+        }
+    }
+
+    public partial class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        /// <summary>Pivot in pixels from the rect's bottom-left corner.</summary>
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite
+            {
+                texture = texture,
+                rect = rect,
+                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                pixelsPerUnit = pixelsPerUnit,
+                name = texture != null ? texture.name : "",
+            };
+        }
+
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0);
+                return new Bounds(center, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0.2f));
+            }
+        }
+    }
+
+    /// <summary>Nothing is drawn, so a screenshot is a blank screen-sized PNG, written relative to ProjectRoot.</summary>
+    public static partial class ScreenCapture
+    {
+        public static void CaptureScreenshot(string filename)
+        {
+            Texture2D screen = new Texture2D(Screen.width, Screen.height);
+            File.WriteAllBytes(Path.Combine(EngineHost.ProjectRoot, filename), screen.EncodeToPNG());
+        }
+    }
+
+    /// <summary>Legacy GUI: GUI.Button is true when this frame's pointer click landed in its rect (GUI y runs top-down).</summary>
+    public static partial class GUI
+    {
+        public static bool Button(Rect position, string text)
+        {
+            if (!Input.sUp)
+            {
+                return false;
+            }
+            Vector3 m = Input.sMousePosition;
+            return position.Contains(new Vector2(m.x, Screen.height - m.y));
+        }
+    }
+
+    public partial class GUITexture : Behaviour
+    {
+        public Rect GetScreenRect() => new Rect(0, 0, 0, 0);
+    }
+
+    /// <summary>Legacy animation: keeps whether it is playing.</summary>
+    public partial class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+
+        public bool Play()
+        {
+            isPlaying = true;
+            return true;
+        }
+
+        public void Stop() { isPlaying = false; }
+    }
+
+    public partial class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play(bool withChildren) { isPlaying = true; }
+        public void Stop(bool withChildren) { isPlaying = false; }
+    }
+
+    public partial class AudioClip : Object { }
+
+    /// <summary>Keeps its state; plays nothing.</summary>
+    public partial class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
+    public enum CullMode { Off = 0, Front = 1, Back = 2 }
+    public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
+}
