@@ -939,9 +939,9 @@ public class MapEditor : MonoBehaviour
                 // Each build runs on a pool thread, so it only touches levelData and locals
                 // captured here; the coroutine polls mThreadCount every 0.1 s to decide when
                 // another slot is free.
+                mThreadCount++;
                 System.Threading.ThreadPool.QueueUserWorkItem((state) =>
                 {
-                    mThreadCount++;
 
                     //计算关卡, 并保存 
                     try
@@ -1106,9 +1106,9 @@ public class MapEditor : MonoBehaviour
         {
             if (mThreadCount < threadCount)
             {
+                this.mThreadCount++;
                 System.Threading.ThreadPool.QueueUserWorkItem((obj) =>
                 {
-                    this.mThreadCount++;
 
                     ushort lvID = 0;
                     lock (mCheckIDList)

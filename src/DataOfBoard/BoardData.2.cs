@@ -554,7 +554,7 @@ namespace DataOfBoard
                 var destCell = GetCell((byte) (cell.mRow + toRow), (byte) (cell.mCol + toCol));
                 // Cells the block already occupies count as free, so the block may land
                 // overlapping its old position.
-                if (destCell.mBlockID != 0 && destCell.mBlockID != block.BlockID)
+                if (destCell == null || (destCell.mBlockID != 0 && destCell.mBlockID != block.BlockID))
                 {
                     canMove = false;
                     break;

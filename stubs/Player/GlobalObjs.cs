@@ -170,13 +170,11 @@ namespace Player
         /// </summary>
         public static Texture2D[] BlockTextures()
         {
-            int[,] cells = { { 2, 1 }, { 3, 1 }, { 4, 1 }, { 1, 2 }, { 1, 3 }, { 1, 4 }, { 2, 2 } };
             Texture2D[] textures = new Texture2D[12];
             for (int i = 0; i < 12; i++)
             {
-                int w = i < 7 ? cells[i, 0] : 2;
-                int h = i < 7 ? cells[i, 1] : 1;
-                textures[i] = new Texture2D(w * 20, h * 20);
+                var shape = Prefabs.BlockShapes[i < 7 ? i : 0];
+                textures[i] = new Texture2D(shape.w * 20, shape.h * 20);
                 H.ClearPixels(textures[i], i < 7 ? new Color(0.9f, 0.7f, 0.4f, 1f) : new Color(1f, 0.2f, 0.2f, 1f));
             }
             return textures;

@@ -18,7 +18,7 @@ namespace Player
             editor.m_BoardCreatePosition = Kit.Obj("BoardCreatePosition");
             editor.m_BoardCreatePosition.transform.position = new Vector3(0, -0.5f, 0);
             editor.m_PreviewCreator = Kit.Obj<PreviewCreator>("PreviewCreator");
-            editor.m_PreviewCreator.m_PreviewBlockTextures = PreviewBlockTextures();
+            editor.m_PreviewCreator.m_PreviewBlockTextures = GlobalObjs.BlockTextures();
 
             // Tools along the top, above the board.
             RectTransform top = Kit.UI("Tools", canvas, 0, 500, 720, 260);
@@ -58,22 +58,6 @@ namespace Player
             input.m_InputField.onEndEdit.AddListener(text => input.OnEndInput());
             Kit.Button("OnOkBtn", panel, input.OnOkBtn);
             Kit.Button("OnCancelBtn", panel, input.OnCancelBtn);
-        }
-
-        /// <summary>
-        /// PreviewCreator's block textures of the blocks' shapes, 20 pixels a cell: H_2, H_3, H_4, V_2, V_3, V_4, SQ_2,
-        /// then the red block (H_2) in its five category colours.
-        /// </summary>
-        static Texture2D[] PreviewBlockTextures()
-        {
-            Texture2D[] textures = new Texture2D[12];
-            for (int i = 0; i < textures.Length; i++)
-            {
-                var shape = Prefabs.BlockShapes[i < 7 ? i : 0];
-                textures[i] = new Texture2D(shape.w * 20, shape.h * 20);
-                H.ClearPixels(textures[i], i < 7 ? Color.white : Color.red);
-            }
-            return textures;
         }
     }
 }

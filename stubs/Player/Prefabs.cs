@@ -116,6 +116,8 @@ namespace Player
         {
             Button button = Kit.Button("CategoryItem", null, null);
             ((RectTransform)button.transform).sizeDelta = new Vector2(600, 110);
+            // MS_Level places rows from the list's top-left corner.
+            TopLeftAnchors(button.transform);
             CategoryItem item = button.gameObject.AddComponent<CategoryItem>();
             Transform root = button.transform;
             item.m_CategoryName = Kit.Image("Name", root);
@@ -136,10 +138,15 @@ namespace Player
         static GameObject PackBox()
         {
             RectTransform root = Kit.UI("PackBox", null, 0, 0, 600, 700);
+            // PackBoxMgr places a page's top-centre from the list's top-left corner.
+            TopLeftAnchors(root);
+            root.pivot = new Vector2(0.5f, 1);
             PackBox box = root.gameObject.AddComponent<PackBox>();
             box.m_LevelIconFrame = Kit.Image("Frame", root);
             ((RectTransform)box.m_LevelIconFrame.transform).sizeDelta = new Vector2(560, 450);
             box.m_CurLevelGlow = Kit.Image("CurLevelGlow", box.m_LevelIconFrame.transform).gameObject;
+            // PackBox places the icons, and the glow on one of them, from the frame's top-left corner.
+            TopLeftAnchors(box.m_CurLevelGlow.transform);
             box.m_NeedStarsToUnlockText = Kit.Text("NeedStarsToUnlockText", root);
             box.m_WatchAdButton = Kit.Button("WatchAdButton", root, null, false);
             return root.gameObject;
@@ -149,6 +156,7 @@ namespace Player
         static GameObject LevelIcon()
         {
             Button button = Kit.Button("LevelIcon", null, null);
+            TopLeftAnchors(button.transform);
             LevelIcon icon = button.gameObject.AddComponent<LevelIcon>();
             Transform root = button.transform;
             icon.m_Button = button;
@@ -168,6 +176,13 @@ namespace Player
             icon.m_GreyStartSprite = Kit.BlankSprite(1, 1);
             button.onClick.AddListener(icon.OnClicked);
             return button.gameObject;
+        }
+
+        static void TopLeftAnchors(Transform t)
+        {
+            RectTransform rt = (RectTransform)t;
+            rt.anchorMin = new Vector2(0, 1);
+            rt.anchorMax = new Vector2(0, 1);
         }
 
         /// <summary>An effect: a blank sprite, removed after lifeTime seconds (0: stays with its scene).</summary>

@@ -39,6 +39,8 @@ namespace Player
             EngineHost.SceneBuilders["MapEditor"] = MapEditorScene.Build;
             EngineHost.SceneBuilders["Entry"] = DemoScenes.BuildEntry;
             EngineHost.SceneBuilders["AnalyticsEntry"] = DemoScenes.BuildAnalyticsEntry;
+            // A developer's scene holding ClearData alone: opening it wipes the saved progress.
+            EngineHost.SceneBuilders["ClearData"] = () => Kit.Obj<ClearData>("ClearData");
             EngineHost.PrefabProvider = Prefabs.Load;
         }
 

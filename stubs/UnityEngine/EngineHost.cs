@@ -82,7 +82,7 @@ namespace UnityEngine
             sQuitSent = false;
         }
 
-        /// <summary>What a quitting player sends: OnApplicationFocus(false), OnApplicationPause(true), OnApplicationQuit; then PlayerPrefs are written.</summary>
+        /// <summary>What a quitting player sends: OnApplicationFocus(false), OnApplicationPause(true), OnApplicationQuit; then every object is destroyed and PlayerPrefs are written.</summary>
         public static void Quit()
         {
             if (sQuitSent)
@@ -93,6 +93,7 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationFocus", false);
             Engine.Broadcast("OnApplicationPause", true);
             Engine.Broadcast("OnApplicationQuit");
+            Engine.Reset();
             PlayerPrefs.SaveIfDirty();
         }
 

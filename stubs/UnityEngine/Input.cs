@@ -46,16 +46,16 @@ namespace UnityEngine
             if (sDown)
             {
                 sMouseTarget = HitUnderPointer();
-                sMouseTarget?.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                sMouseTarget?.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
             }
             if (sUp && sMouseTarget != null)
             {
                 GameObject target = sMouseTarget;
                 sMouseTarget = null;
-                target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
                 if (target != null && HitUnderPointer() == target)
                 {
-                    target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+                    target.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace UnityEngine
     }
 
     /// <summary>Finds and calls messages by name whatever their access, most-derived type first.</summary>
-    internal static class Messages
+    internal static partial class Messages
     {
         static readonly Dictionary<(Type, string, int), MethodInfo> sCache = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -397,7 +397,7 @@ namespace UnityEngine
         }
     }
 
-    internal static class Coroutines
+    internal static partial class Coroutines
     {
         static readonly List<Coroutine> sAll = new List<Coroutine>();
 
@@ -511,9 +511,9 @@ namespace UnityEngine
         }
     }
 
-    internal static class Invokes
+    internal static partial class Invokes
     {
-        class Entry
+        partial class Entry
         {
             public MonoBehaviour Owner;
             public string Name;
@@ -564,11 +564,11 @@ namespace UnityEngine
     }
 
     /// <summary>Instantiate: deep clone of the hierarchy; references inside it are remapped to the clones.</summary>
-    internal static class Cloner
+    internal static partial class Cloner
     {
         static readonly Assembly sEngine = typeof(Object).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays)
+        internal static Object Clone(Object original)
         {
             if (original == null)
             {
@@ -595,17 +595,6 @@ namespace UnityEngine
                     CopyFields(from, to, from.GetType(), map);
                 }
                 root.name = src.name + "(Clone)";
-                Transform rt = root.transform;
-                if (parent != null && worldStays)
-                {
-                    rt.localPosition = src.transform.position;
-                    rt.localScale = src.transform.lossyScale;
-                    rt.SetParent(parent, true);
-                }
-                else if (parent != null)
-                {
-                    rt.SetParent(parent, false);
-                }
             }
             finally
             {

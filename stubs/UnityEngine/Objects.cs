@@ -32,12 +32,8 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays);
+        public static Object Instantiate(Object original) => Cloner.Clone(original);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
@@ -64,8 +60,6 @@ namespace UnityEngine
         [NonSerialized] internal bool mIsAsset;
         [NonSerialized] internal bool mDontDestroyOnLoad;
         bool mActiveSelf = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -171,13 +165,11 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => ComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        List<T> ComponentsInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>(bool includeInactive)
         {
             List<T> found = new List<T>();
             CollectInChildren(mTransform, includeInactive, found);
-            return found;
+            return found.FirstOrDefault();
         }
 
         static void CollectInChildren<T>(Transform t, bool includeInactive, List<T> found)
@@ -206,9 +198,7 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -226,42 +216,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>An active object by name, or by path "Parent/Child" ("/Root/Child" from a root).</summary>
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                string[] parts = name.TrimStart('/').Split('/');
-                foreach (GameObject root in Engine.sObjects.ToArray())
-                {
-                    if (root.mTransform.parent == null && root.name == parts[0] && root.activeInHierarchy)
-                    {
-                        Transform t = parts.Length == 1 ? root.mTransform : root.mTransform.Find(string.Join("/", parts.Skip(1)));
-                        if (t != null && t.gameObject.activeInHierarchy)
-                        {
-                            return t.gameObject;
-                        }
-                    }
-                }
-                if (name.StartsWith("/"))
-                {
-                    return null;
-                }
-                foreach (GameObject go in Engine.sObjects.ToArray())
-                {
-                    if (go.name == parts[0] && go.activeInHierarchy)
-                    {
-                        Transform t = go.mTransform.Find(string.Join("/", parts.Skip(1)));
-                        if (t != null && t.gameObject.activeInHierarchy)
-                        {
-                            return t.gameObject;
-                        }
-                    }
-                }
-                return null;
-            }
-            return Engine.sObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
+        /// <summary>The first active object of that name.</summary>
+        public static GameObject Find(string name) => Engine.sObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
     }
 
     public partial class Component : Object
@@ -275,14 +231,8 @@ namespace UnityEngine
         public bool CompareTag(string t) => mGameObject.tag == t;
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => mGameObject.GetComponent(type);
         public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => mGameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => mGameObject.GetComponentInChildren<T>(includeInactive);
-
-        public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
     }
 
     public partial class Behaviour : Component

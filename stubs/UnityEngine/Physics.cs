@@ -15,16 +15,12 @@ namespace UnityEngine
             this.origin = origin;
             this.direction = direction;
         }
-
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public partial struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public partial class Collider : Component
@@ -81,7 +77,7 @@ namespace UnityEngine
             {
                 if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Intersect(ray, out float d) && d <= maxDistance)
                 {
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
+                    hits.Add(new RaycastHit { collider = c, distance = d });
                 }
             }
             return hits.OrderBy(h => h.distance).ToArray();

@@ -103,24 +103,21 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
     }
 
+    /// <summary>Nothing is drawn: a material only has a shader and a name.</summary>
     public partial class Material : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, object> mValues = new System.Collections.Generic.Dictionary<string, object>();
-
         public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
         {
             shader = source.shader;
             name = source.name;
-            mValues = new System.Collections.Generic.Dictionary<string, object>(source.mValues);
         }
 
         public Shader shader { get; set; }
 
-        public void SetInt(string name, int value) { mValues[name] = value; }
-        public void SetFloat(string name, float value) { mValues[name] = value; }
-        public float GetFloat(string name) => mValues.TryGetValue(name, out object v) ? Convert.ToSingle(v) : 0f;
+        public void SetInt(string name, int value) { }
+        public void SetFloat(string name, float value) { }
         public bool SetPass(int pass) => true;
     }
 
@@ -137,12 +134,12 @@ namespace UnityEngine
         public static void Vertex3(float x, float y, float z) { }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
+    public enum TextureFormat { RGBA32 = 4, BGRA32 = 14 }
 
     public partial class Texture : Object
     {
-        public virtual int width { get; protected set; }
-        public virtual int height { get; protected set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
     /// <summary>A real pixel array (row 0 at the bottom, as in Unity), allocated on first use.</summary>
@@ -156,10 +153,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
-
-        public TextureFormat format { get; private set; }
 
         Color[] Pixels => mPixels ?? (mPixels = new Color[width * height]);
 
@@ -177,8 +171,6 @@ namespace UnityEngine
                 Pixels[y * width + x] = c;
             }
         }
-
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
 
         public void SetPixels(Color[] colors)
         {
@@ -228,32 +220,34 @@ namespace UnityEngine
 
     public partial class Sprite : Object
     {
+        Vector2 mPivot;
+        float mPixelsPerUnit;
+
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        /// <summary>Pivot in pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
+        /// <summary>The pivot is given as a fraction of the rect (0.5, 0.5 = centre).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite
             {
                 texture = texture,
                 rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
+                mPivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                mPixelsPerUnit = pixelsPerUnit,
                 name = texture != null ? texture.name : "",
             };
         }
 
+        /// <summary>Local bounds in world units around the pivot.</summary>
         public Bounds bounds
         {
             get
             {
-                Vector3 center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0);
-                return new Bounds(center, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0.2f));
+                Vector3 center = new Vector3((rect.width / 2f - mPivot.x) / mPixelsPerUnit, (rect.height / 2f - mPivot.y) / mPixelsPerUnit, 0);
+                return new Bounds(center, new Vector3(rect.width / mPixelsPerUnit, rect.height / mPixelsPerUnit, 0.2f));
             }
         }
     }
@@ -287,26 +281,17 @@ namespace UnityEngine
         public Rect GetScreenRect() => new Rect(0, 0, 0, 0);
     }
 
-    /// <summary>Legacy animation: keeps whether it is playing.</summary>
+    /// <summary>Legacy animation: plays nothing.</summary>
     public partial class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public bool Play()
-        {
-            isPlaying = true;
-            return true;
-        }
-
-        public void Stop() { isPlaying = false; }
+        public bool Play() => true;
+        public void Stop() { }
     }
 
     public partial class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play(bool withChildren) { isPlaying = true; }
-        public void Stop(bool withChildren) { isPlaying = false; }
+        public void Play(bool withChildren) { }
+        public void Stop(bool withChildren) { }
     }
 
     public partial class AudioClip : Object { }

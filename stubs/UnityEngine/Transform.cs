@@ -120,17 +120,41 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
 
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        Vector2 mAnchorMin = new Vector2(0.5f, 0.5f);
+        Vector2 mAnchorMax = new Vector2(0.5f, 0.5f);
+        Vector2 mPivot = new Vector2(0.5f, 0.5f);
+
+        // Changing anchors or pivot keeps the anchored position, as in Unity.
+        public Vector2 anchorMin { get { return mAnchorMin; } set { Vector2 a = anchoredPosition; mAnchorMin = value; anchoredPosition = a; } }
+        public Vector2 anchorMax { get { return mAnchorMax; } set { Vector2 a = anchoredPosition; mAnchorMax = value; anchoredPosition = a; } }
+        public Vector2 pivot { get { return mPivot; } set { Vector2 a = anchoredPosition; mPivot = value; anchoredPosition = a; } }
+
+        /// <summary>The anchor reference point in the parent's local space: anchoredPosition is measured from it.</summary>
+        Vector2 AnchorOffset
+        {
+            get
+            {
+                if (!(mParent is RectTransform p))
+                {
+                    return Vector2.zero;
+                }
+                Rect pr = p.rect;
+                return new Vector2(pr.xMin + pr.width * (mAnchorMin.x + (mAnchorMax.x - mAnchorMin.x) * mPivot.x),
+                    pr.yMin + pr.height * (mAnchorMin.y + (mAnchorMax.y - mAnchorMin.y) * mPivot.y));
+            }
+        }
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+            get { Vector2 o = AnchorOffset; return new Vector2(localPosition.x - o.x, localPosition.y - o.y); }
+            set { Vector2 o = AnchorOffset; localPosition = new Vector3(value.x + o.x, value.y + o.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        public Vector3 anchoredPosition3D
+        {
+            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
+            set { Vector2 o = AnchorOffset; localPosition = new Vector3(value.x + o.x, value.y + o.y, value.z); }
+        }
 
         Vector2 ParentSize => mParent is RectTransform p ? p.rect.size : Vector2.zero;
 
