@@ -302,6 +302,14 @@ public class AutomaticBoardBuilder
             }
         }
 
+        // The moves are solved again for the board returned: it may be the board from before the
+        // last block was added, or one taken from the hash cache, and the search above left the
+        // moves of another board.
+        if (resultBoard != null && CalculateBoardMoves(resultBoard, maxSteps + errorStepRange, outSnapshotOfMoves, IsSnapshotReachTheGoal_RedFindExit) == null)
+        {
+            resultBoard = null;
+        }
+
         if (resultBoard != null)
         {
             // time1 is taken after the size check, so the time spent before it is not counted.

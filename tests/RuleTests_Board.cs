@@ -254,14 +254,23 @@ public class RuleTests_Board
         BoardHashLibrary.Load();
         EBlockType[] excluded = { EBlockType.H_3, EBlockType.H_4, EBlockType.V_3, EBlockType.V_4, EBlockType.SQ_2 };
 
-        BoardData built = AutomaticBoardBuilder.BuildABoard(3, 5, 5, new List<BoardSnapshot>(), excluded);
+        // Several builds, so that one keeps the board from before its last block: the moves handed out
+        // must be those of the board returned, as the batch build saves them.
+        for (int i = 0; i < 20; i++)
+        {
+            List<BoardSnapshot> moves = new List<BoardSnapshot>();
+            BoardData built = AutomaticBoardBuilder.BuildABoard(5, 6, 6, moves, excluded);
 
-        Assert.NotNull(built);
-        Assert.Equal(3, built.mUseSteps);
-        Assert.True(built.GetRedBlock().HasCell(2, 0));
-        Assert.All(built.mBlockDic.Values, b => Assert.Contains(b.mType, new[] { EBlockType.H_2, EBlockType.V_2 }));
-        List<BoardSnapshot> solution = new List<BoardSnapshot>();
-        Assert.True(AutomaticBoardBuilder.SolveBoard(built, solution));
-        Assert.Equal(3, BoardMoves.CreateFromSnapshotList(solution).mBlockMoveDataList.Count);
+            Assert.NotNull(built);
+            Assert.InRange(built.mUseSteps, 4, 6);
+            Assert.True(built.GetRedBlock().HasCell(built.GetExitCell().mRow, 0));
+            Assert.All(built.mBlockDic.Values, b => Assert.Contains(b.mType, new[] { EBlockType.H_2, EBlockType.V_2 }));
+            BoardData replay = built;
+            foreach (var move in BoardMoves.CreateFromSnapshotList(moves).mBlockMoveDataList)
+            {
+                replay = replay.SimulateMove(move);
+            }
+            Assert.Equal(replay.GetRedBlock().BlockID, replay.GetExitCell().mBlockID);
+        }
     }
 }

@@ -8,7 +8,7 @@ public class RuleTests_Play
     /// A fresh game with its data loaded, playing the level: Ready is over, the Game state takes drags, and the
     /// level's opening notice (the pass-level task) has gone, so no panel lies over the board.
     /// </summary>
-    public static void PlayLevel(ushort levelID)
+    internal static void PlayLevel(ushort levelID)
     {
         TestKit.Boot("Start");
         TestKit.Run("wait 0.1");

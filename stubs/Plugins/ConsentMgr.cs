@@ -6,8 +6,8 @@ namespace com.dorriza.Admob
 {
     public static partial class ConsentMgr
     {
-        /// <summary>Whether the stand-in user is in Europe (settable by the host).</summary>
-        public static bool sIsInEurope = false;
+        /// <summary>Whether the stand-in user is in Europe: PLAYER_IN_EUROPE=yes in the environment (settable by the host).</summary>
+        public static bool sIsInEurope = System.Environment.GetEnvironmentVariable("PLAYER_IN_EUROPE") == "yes";
         /// <summary>The user's consent: "Personalized", "NonePersonalized" or "Unknown" (settable by the host;
         /// the game asks for non-personalized ads when it contains "None").</summary>
         public static string sConsentStatus = "Personalized";
