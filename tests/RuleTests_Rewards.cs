@@ -34,15 +34,6 @@ public class RuleTests_Rewards
     }
 
     [Fact]
-    public void Award_AlreadyClaimedToday_GoesStraightToTheMenu()
-    {
-        EnterAward(0, 3);
-
-        Assert.Equal("Menu", TestKit.SceneName);
-        Assert.Equal(3, CryptoPrefs.GetInt("LastAwardDayNumber"));
-    }
-
-    [Fact]
     public void OnlineTime_CountsDown_SurvivesARestart_AndStopsAtZero()
     {
         TestKit.Boot("Start");

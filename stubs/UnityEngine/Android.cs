@@ -39,12 +39,6 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
 
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            object r = Invoke(methodName, args);
-            return r == null ? default : (T)Convert.ChangeType(r, typeof(T));
-        }
-
         object Invoke(string methodName, object[] args)
         {
             args = args ?? new object[0];

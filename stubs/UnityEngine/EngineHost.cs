@@ -37,7 +37,7 @@ namespace UnityEngine
             set { sPrefsPath = value; }
         }
 
-        public static float FrameTime { get; set; } = 1f / 30f;
+        public static float FrameTime { get; } = 1f / 30f;
 
         /// <summary>Builds the first scene at once.</summary>
         public static void Start(string sceneName)
@@ -106,13 +106,11 @@ namespace UnityEngine
 
         public static void PointerDown()
         {
-            Input.sHeld = true;
             Input.sDown = true;
         }
 
         public static void PointerUp()
         {
-            Input.sHeld = false;
             Input.sUp = true;
         }
 
@@ -125,14 +123,5 @@ namespace UnityEngine
         {
             Input.sButtons.Add(virtualButton);
         }
-
-        /// <summary>Input.inputString for the next frame; TextTyped lets the UI hand it to the active InputField.</summary>
-        public static void TypeText(string text)
-        {
-            Input.sInputString += text;
-            TextTyped?.Invoke(text);
-        }
-
-        public static Action<string> TextTyped { get; set; }
     }
 }

@@ -6,15 +6,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public partial class UnityEvent
     {
         List<UnityAction> mListeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
 
         public void Invoke()
         {
@@ -30,7 +27,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {

@@ -158,23 +158,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (!(b is MonoBehaviour mb) || mb.gameObject == null || mb.gameObject.mIsAsset)
-            {
-                return;
-            }
-            if (mb.enabled)
-            {
-                Activate(mb);
-            }
-            else if (mb.mEnableSent)
-            {
-                mb.mEnableSent = false;
-                Messages.Send(mb, "OnDisable");
-            }
-        }
-
         /// <summary>After a builder or a clone: Awake/OnEnable for every active object, in creation order.</summary>
         internal static void ActivateAll()
         {
@@ -293,7 +276,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.Stop(mb, r => true);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
             }
         }
 
@@ -371,7 +354,6 @@ namespace UnityEngine
             }
             Invokes.Run();
             Coroutines.Run();
-            Broadcast("LateUpdate");
             Broadcast("OnGUI");
             ProcessDestroys(false);
             SceneManager.ProcessPending();
@@ -546,11 +528,11 @@ namespace UnityEngine
             sAll.RemoveAll(e => e.Cancelled || e.Owner.mDestroyed);
         }
 
-        internal static void Cancel(MonoBehaviour owner, string name)
+        internal static void Cancel(MonoBehaviour owner)
         {
             foreach (Entry e in sAll)
             {
-                if (e.Owner == (object)owner && (name == null || e.Name == name))
+                if (e.Owner == (object)owner)
                 {
                     e.Cancelled = true;
                 }
@@ -649,7 +631,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!engine && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                    if (!engine && (!f.IsPublic || typeof(Delegate).IsAssignableFrom(f.FieldType)))
                     {
                         continue;
                     }

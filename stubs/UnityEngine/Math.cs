@@ -18,12 +18,10 @@ namespace UnityEngine
             set { if (i == 0) x = value; else y = value; }
         }
 
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -84,7 +82,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
     }
@@ -97,11 +94,11 @@ namespace UnityEngine
 
         public static Rect zero => new Rect(0, 0, 0, 0);
 
-        public float x { get { return mX; } set { mX = value; } }
-        public float y { get { return mY; } set { mY = value; } }
-        public float width { get { return mW; } set { mW = value; } }
-        public float height { get { return mH; } set { mH = value; } }
-        public Vector2 size { get { return new Vector2(mW, mH); } set { mW = value.x; mH = value.y; } }
+        public float x { get { return mX; } }
+        public float y { get { return mY; } }
+        public float width { get { return mW; } }
+        public float height { get { return mH; } }
+        public Vector2 size { get { return new Vector2(mW, mH); } }
         public float xMin { get { return Math.Min(mX, mX + mW); } set { float old = xMax; mX = value; mW = old - mX; } }
         public float yMin { get { return Math.Min(mY, mY + mH); } set { float old = yMax; mY = value; mH = old - mY; } }
         public float xMax { get { return Math.Max(mX, mX + mW); } set { mW = value - mX; } }
@@ -109,8 +106,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
         public bool Equals(Rect o) => mX == o.mX && mY == o.mY && mW == o.mW && mH == o.mH;
         public override bool Equals(object o) => o is Rect r && Equals(r);
         public override int GetHashCode() => HashCode.Combine(mX, mY, mW, mH);
@@ -124,7 +119,7 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; mExtents = size * 0.5f; }
 
-        public Vector3 size { get { return mExtents * 2f; } set { mExtents = value * 0.5f; } }
+        public Vector3 size { get { return mExtents * 2f; } }
         public Vector3 min => center - mExtents;
         public Vector3 max => center + mExtents;
     }
@@ -139,11 +134,8 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color red => new Color(1, 0, 0, 1);
 
         public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public static bool operator ==(Color x, Color y) => x.Equals(y);
-        public static bool operator !=(Color x, Color y) => !x.Equals(y);
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -36,8 +36,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
-        public static void DestroyObject(Object obj) => Engine.ScheduleDestroy(obj, 0f);
         public static void DestroyObject(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
 
         public static void DontDestroyOnLoad(Object target)
@@ -77,13 +75,11 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public Transform transform => mTransform;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => mActiveSelf;
         public bool activeInHierarchy => !mDestroyed && mActiveSelf && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -163,39 +159,24 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => mComponents.Where(c => !c.mDestroyed).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
             List<T> found = new List<T>();
-            CollectInChildren(mTransform, includeInactive, found);
+            CollectInChildren(mTransform, found);
             return found.FirstOrDefault();
         }
 
-        static void CollectInChildren<T>(Transform t, bool includeInactive, List<T> found)
+        static void CollectInChildren<T>(Transform t, List<T> found)
         {
-            if (!includeInactive && !t.gameObject.activeInHierarchy)
+            if (!t.gameObject.activeInHierarchy)
             {
                 return;
             }
             found.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.mChildren.ToArray())
             {
-                CollectInChildren(child, includeInactive, found);
+                CollectInChildren(child, found);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = mTransform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.activeInHierarchy ? t.gameObject.GetComponent<T>() : default;
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default;
         }
 
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -232,7 +213,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
         public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => mGameObject.GetComponentInChildren<T>();
     }
 
     public partial class Behaviour : Component
@@ -242,14 +222,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return mEnabled; }
-            set
-            {
-                if (mEnabled != value)
-                {
-                    mEnabled = value;
-                    Engine.EnabledChanged(this);
-                }
-            }
         }
 
         public bool isActiveAndEnabled => mEnabled && mGameObject != null && mGameObject.activeInHierarchy;
@@ -268,11 +240,9 @@ namespace UnityEngine
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time);
-        public void CancelInvoke() => Invokes.Cancel(this, null);
-        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
+        public void CancelInvoke() => Invokes.Cancel(this);
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed partial class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public partial class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 }

@@ -25,8 +25,6 @@ namespace UnityEngine
 
     public partial class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-
         internal virtual bool Intersect(Ray ray, out float distance)
         {
             distance = 0;
@@ -37,7 +35,7 @@ namespace UnityEngine
     /// <summary>An axis-aligned box: center/size in local space, placed by the transform's world position and lossy scale.</summary>
     public partial class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 center { get; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
         internal override bool Intersect(Ray ray, out float distance)
@@ -69,13 +67,13 @@ namespace UnityEngine
 
     public static partial class Physics
     {
-        /// <summary>Every enabled collider of an active object on a layer in the mask, nearest first.</summary>
+        /// <summary>Every collider of an active object on a layer in the mask, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (Collider c in Engine.FindObjects<Collider>())
             {
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Intersect(ray, out float d) && d <= maxDistance)
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Intersect(ray, out float d) && d <= maxDistance)
                 {
                     hits.Add(new RaycastHit { collider = c, distance = d });
                 }

@@ -63,7 +63,6 @@ namespace UnityEngine
                 }
                 return mMaterial;
             }
-            set { mMaterial = value; mOwnMaterial = true; }
         }
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -312,7 +311,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum CullMode { Off = 0, Front = 1, Back = 2 }
-    public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
+    public enum BlendMode { Zero = 0, OneMinusDstColor = 4 }
+    public enum CullMode { Off = 0 }
+    public enum CompareFunction { Always = 8 }
 }

@@ -4,31 +4,22 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public partial struct Scene
     {
-        internal Scene(string name, int handle)
+        internal Scene(string name)
         {
             this.name = name;
-            mHandle = handle;
         }
 
-        readonly int mHandle;
-
         public string name { get; }
-
-        public static bool operator ==(Scene a, Scene b) => a.mHandle == b.mHandle;
-        public static bool operator !=(Scene a, Scene b) => a.mHandle != b.mHandle;
-        public override bool Equals(object o) => o is Scene s && s.mHandle == mHandle;
-        public override int GetHashCode() => mHandle;
     }
 
     /// <summary>LoadScene is carried out at the end of the frame (or at once by EngineHost.Start).</summary>
     public static partial class SceneManager
     {
         static Scene sActive;
-        static int sNextHandle;
         static string sPending;
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
@@ -36,9 +27,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => sActive;
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             sPending = sceneName;
         }
@@ -69,7 +58,7 @@ namespace UnityEngine.SceneManagement
                     Engine.DestroyNow(go);
                 }
             }
-            sActive = new Scene(sceneName, ++sNextHandle);
+            sActive = new Scene(sceneName);
             Engine.sDeferDepth++;
             try
             {

@@ -82,20 +82,6 @@ namespace UnityEngine
         public int childCount => mChildren.Count;
         public Transform GetChild(int index) => mChildren[index];
 
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.mChildren.Find(c => c.name == part);
-                if (t == null)
-                {
-                    return null;
-                }
-            }
-            return t;
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (mParent == null)

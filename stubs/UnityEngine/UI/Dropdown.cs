@@ -1,6 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI.Dropdown (the engine is not available here): options, the chosen index and its event, no list drawing.
+// Stand-in for Unity's UnityEngine.UI.Dropdown (the engine is not available here): options and the chosen index, no list drawing.
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -10,27 +9,18 @@ namespace UnityEngine.UI
         {
             public string text;
 
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 this.text = text;
             }
         }
 
-        public partial class DropdownEvent : UnityEvent<int>
-        {
-        }
-
         public List<OptionData> options = new List<OptionData>();
-        public DropdownEvent onValueChanged = new DropdownEvent();
         /// <summary>Shows the chosen option's text, if set.</summary>
         public Text captionText;
         int mValue;
 
-        /// <summary>Clamped to the options; a change shows the new option and fires onValueChanged.</summary>
+        /// <summary>Clamped to the options; a change shows the new option.</summary>
         public int value
         {
             get { return mValue; }
@@ -47,7 +37,6 @@ namespace UnityEngine.UI
                 }
                 mValue = value;
                 RefreshShownValue();
-                onValueChanged.Invoke(mValue);
             }
         }
 

@@ -20,14 +20,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>Whether the pointer is over an active UI graphic that takes raycasts (UI is laid out in screen pixels).</summary>
+        /// <summary>Whether the pointer is over an active UI graphic (UI is laid out in screen pixels).</summary>
         public bool IsPointerOverGameObject()
         {
             Vector3 p = Input.mousePosition;
             Vector3[] corners = new Vector3[4];
             foreach (Graphic g in FindObjectsOfType<Graphic>())
             {
-                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null)
+                if (!g.isActiveAndEnabled || g.rectTransform == null)
                 {
                     continue;
                 }
@@ -41,63 +41,28 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public partial class BaseEventData
+    public partial class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public partial class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
-        public InputButton button;
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
     }
 }

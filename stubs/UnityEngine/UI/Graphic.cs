@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public partial class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform
         {
@@ -15,19 +14,11 @@ namespace UnityEngine.UI
     public partial class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public partial class Image : Graphic
     {
         public Sprite sprite;
-        float mFillAmount = 1f;
-
-        public float fillAmount
-        {
-            get { return mFillAmount; }
-            set { mFillAmount = Mathf.Clamp01(value); }
-        }
 
         /// <summary>Sizes the RectTransform to the sprite's pixel size, as Unity does at 100 pixels per unit.</summary>
         public void SetNativeSize()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.InputField (the engine is not available here): text, focus and the edit events, no caret or drawing.
+// Stand-in for Unity's UnityEngine.UI.InputField (the engine is not available here): text, focus and the end-edit event, no caret or drawing.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -9,14 +9,7 @@ namespace UnityEngine.UI
         {
         }
 
-        public partial class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        /// <summary>Shows the text, if set.</summary>
-        public Text textComponent;
         string mText = "";
         bool mFocused;
 
@@ -25,24 +18,10 @@ namespace UnityEngine.UI
             get { return mFocused; }
         }
 
-        /// <summary>A change shows the new text and fires onValueChanged.</summary>
         public string text
         {
             get { return mText; }
-            set
-            {
-                value = value ?? "";
-                if (mText == value)
-                {
-                    return;
-                }
-                mText = value;
-                if (textComponent != null)
-                {
-                    textComponent.text = mText;
-                }
-                onValueChanged.Invoke(mText);
-            }
+            set { mText = value ?? ""; }
         }
 
         /// <summary>Focuses the field: typed text goes into it until Return or deactivation.</summary>
@@ -66,31 +45,12 @@ namespace UnityEngine.UI
             onEndEdit.Invoke(mText);
         }
 
-        /// <summary>While focused, typed characters (Input.inputString) go into the text; Backspace deletes, Return ends the edit.</summary>
+        /// <summary>While focused, Return ends the edit.</summary>
         void Update()
         {
             if (!mFocused)
             {
                 return;
-            }
-            foreach (char c in Input.inputString)
-            {
-                if (c == '\b')
-                {
-                    if (mText.Length > 0)
-                    {
-                        text = mText.Substring(0, mText.Length - 1);
-                    }
-                }
-                else if (c == '\n' || c == '\r')
-                {
-                    DeactivateInputField();
-                    return;
-                }
-                else
-                {
-                    text = mText + c;
-                }
             }
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
             {

@@ -10,21 +10,8 @@ namespace UnityEngine.UI
         }
 
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true;
-        public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         Vector2 mNormalizedPosition;
-
-        public Vector2 normalizedPosition
-        {
-            get { return mNormalizedPosition; }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
 
         public float horizontalNormalizedPosition
         {
@@ -49,7 +36,7 @@ namespace UnityEngine.UI
                 return;
             }
             mNormalizedPosition[axis] = value;
-            RectTransform view = viewport != null ? viewport : transform as RectTransform;
+            RectTransform view = transform as RectTransform;
             if (content != null && view != null)
             {
                 Rect contentRect = content.rect;
