@@ -115,9 +115,15 @@ public class GS_Game : LogicStateBase
 		string text = (string)param;
 		// A drop is not counted as a move if the board equals the last snapshot, or if it repeats
 		// the same block and axis tag as the previous counted drop. Consecutive drags of one block
-		// along one axis therefore count once.
+		// along one axis therefore count once. The last history entry then takes the board as it is,
+		// and the red block on the exit still wins.
 		if (this.mHistoryList.Count > 0 && (this.mHistoryList[this.mHistoryList.Count - 1].IsEqual(boardSnapshot) || this.mLastPutdownParam == text))
 		{
+			this.mHistoryList[this.mHistoryList.Count - 1] = boardSnapshot;
+			if (GameLogic.mInstance.mBoard.mBoardData.GetRedBlock().HasCell(GameLogic.mInstance.mBoard.mBoardData.GetExitCell()))
+			{
+				this.OnGameWin();
+			}
 			return;
 		}
 		this.mLastPutdownParam = text;
@@ -194,6 +200,7 @@ public class GS_Game : LogicStateBase
 			boardData.mBoardMoves = GameLogic.mInstance.mBoard.mBoardData.mBoardMoves;
 			boardData.mUseSteps = GameLogic.mInstance.mBoard.mBoardData.mUseSteps;
 			GameLogic.mInstance.mBoard.LoadBoardData(boardData, false);
+			GameLogic.mInstance.mBoard.OnBlockPutDown(null);
 			this.mCurMoves = Mathf.Max(0, this.mCurMoves - 1);
 			// Clearing the tag lets the next drop count as a move even if it repeats the undone
 			// one.

@@ -262,8 +262,7 @@ public class MapEditor : MonoBehaviour
 
                 this.m_CurMapNameText.text = "当前地图:" + toLevelID;
                 this.mDirty = false;
-                // Loading does not reset the snapshot list, so this snapshot is added to the
-                // existing history.
+                // Loading clears the snapshot list, so this snapshot starts the level's history.
                 AddASnapshot();
             }
             return;
@@ -503,6 +502,8 @@ public class MapEditor : MonoBehaviour
 
         this.mBoard = BoardLoader.LoadBoardFromFile(levelID);
         this.mCurLevelID = levelID;
+        // A loaded level starts its own undo history, as New does.
+        this.mSnapshotList.Clear();
         BlockPicker.SetBoard(this.mBoard);
 
 
@@ -1184,6 +1185,9 @@ public class MapEditor : MonoBehaviour
                         {
                             if (needCalculate)
                             {
+                                // The stored moves were played on data, so the board is read from
+                                // its file again before it is solved.
+                                data = BoardLoader.LoadBoardDataFromFile(lvID);
                                 Debug.Log("开始算关卡:" + lvID);
                                 List<BoardSnapshot> solvedMoves = new List<BoardSnapshot>();
                                 if (AutomaticBoardBuilder.SolveBoard(data, solvedMoves) && solvedMoves.Count > 0)

@@ -33,9 +33,11 @@ public class PreviewCreator : MonoBehaviour
 
     void Start()
     {
-        // The map editor builds previews on demand only, so the background pass is skipped there.
+        // The map editor builds previews on demand only, so the background pass is skipped there;
+        // the scaled textures those previews need are made at once.
         if (SceneManager.GetActiveScene().name == "MapEditor")
         {
+            CreateScaledBlockTextures();
             return;
         }
 

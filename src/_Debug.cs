@@ -24,9 +24,10 @@ public class _Debug : MonoBehaviour {
         // Throws if the button's category ID is not a key of the category dictionary.
         var category = LevelCategoryPackMgr.mCategoryDic[(ushort)categoryID];
 
-        var curLevel = GlobalData.GetCurPassedLevelForCategory(category.mCategoryID);
-        // Passes at most five levels after the last passed one, stopping at the category's end
-        // level; e.g. last passed 12 gives levels 13 to 17.
+        var curLevel = Mathf.Max(GlobalData.GetCurPassedLevelForCategory(category.mCategoryID), category.mStartLevelID - 1);
+        // Passes at most five levels after the last passed one, or from the category's first level
+        // when none in it is passed, stopping at the category's end level; e.g. last passed 12 gives
+        // levels 13 to 17.
         for (int i = curLevel + 1; i < curLevel + 6; i++)
         {
             ushort levelID = (ushort)i;
@@ -50,9 +51,9 @@ public class _Debug : MonoBehaviour {
 
     public void OnPassAllBtn()
     {
-        // Starts at ID 1 and stops below the dictionary count, so level IDs are assumed to run
+        // Starts at ID 1 and stops at the dictionary count, so level IDs are assumed to run
         // from 1 upward with no gaps.
-        for (int i = 1; i < LevelCategoryPackMgr.mLevelDic.Count; ++i)
+        for (int i = 1; i <= LevelCategoryPackMgr.mLevelDic.Count; ++i)
         {
             ushort levelID = (ushort)i;
 

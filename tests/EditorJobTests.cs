@@ -88,7 +88,9 @@ public class EditorJobTests
         BoardData saved = BoardLoader.LoadBoardDataFromFile(3);
         Assert.Equal(2, saved.mBlockDic.Count);
         Assert.Equal(2, saved.mBoardMoves.mBlockMoveDataList.Count);
-        Assert.NotNull(TestKit.Find("PreviewImage").GetComponent<UnityEngine.UI.Image>().sprite);
+        // The preview draws the red block at row 2: its middle row has the red texture's colour.
+        Texture2D preview = TestKit.Find("PreviewImage").GetComponent<UnityEngine.UI.Image>().sprite.texture;
+        Assert.Contains(Enumerable.Range(0, preview.width), x => preview.GetPixel(x, preview.height / 2).r > 0.9f);
 
         TestKit.Run("key Open", "type 5", "key Return");
         Assert.Equal("当前地图:5", TestKit.Text("CurMapNameText"));
@@ -96,6 +98,10 @@ public class EditorJobTests
         TestKit.Run("key RightArrow");
         Assert.Equal("当前地图:6", TestKit.Text("CurMapNameText"));
         Assert.Equal(4, TestKit.Cell(0, 0));
+        // A loaded level starts its own undo history.
+        BoardSnapshot level6 = TestKit.Board.mBoardData.CreateSnapshot();
+        TestKit.Run("key Undo");
+        Assert.True(level6.IsEqual(TestKit.Board.mBoardData.CreateSnapshot()));
     }
 
     [Fact]
@@ -122,15 +128,23 @@ public class EditorJobTests
         File.Delete(Level(3));
         Cmd("b 1 3");
         WaitFor("所有任务完成");
-        // The editor may report the batch done before its last worker has started (MapEditor counts a worker in the worker).
-        WaitFor("关卡已保存:</color>2");
-        WaitFor("关卡已保存:</color>3");
+        Assert.Contains("关卡已保存:</color>2", TestKit.Output);
+        Assert.Contains("关卡已保存:</color>3", TestKit.Output);
         Assert.DoesNotContain("开始计算关卡1", TestKit.Output);
 
-        // "check" keeps stored moves that solve the board and recomputes the others.
+        // "check" keeps stored moves that solve the board and recomputes the others on the level's own board.
+        BoardData cut = BoardLoader.LoadBoardDataFromFile(3);
+        BoardSnapshot level3 = cut.CreateSnapshot();
+        cut.mBoardMoves.mBlockMoveDataList.RemoveAt(cut.mBoardMoves.mBlockMoveDataList.Count - 1);
+        using (BinaryWriter writer = new BinaryWriter(File.Create(Level(3))))
+        {
+            cut.WriteToStream(writer);
+        }
         Cmd("check 1 3");
         WaitFor("所有关卡检查完成");
         Assert.Contains("关卡没问题1", TestKit.Output);
+        Assert.Contains("关卡重算完成:</color>3", TestKit.Output);
+        Assert.True(level3.IsEqual(BoardLoader.LoadBoardDataFromFile(3).CreateSnapshot()));
         Assert.All(new ushort[] { 1, 2, 3 }, id => Assert.True(StoredMovesSolve(BoardLoader.LoadBoardDataFromFile(id)), "level " + id));
 
         Cmd("pre");

@@ -52,7 +52,10 @@ public class GameJobTests
         TestKit.Run("drag 2 3 3 3");
         Assert.Contains("Exit light on", TestKit.Run("show"));
 
-        TestKit.Run("drag 2 0 2 3");
+        // The red block on the exit wins on a second drag along its row too, still one move.
+        TestKit.Run("drag 2 0 2 1");
+        Assert.Equal("4/3", TestKit.Text("MovesText"));
+        TestKit.Run("drag 2 1 2 3");
         Assert.True(TestKit.StepUntil(() => TestKit.IsActive("WinPanel/OnNextBtn")));
         Assert.True(TestKit.IsActive("Title_Passed"));
         Assert.Equal(3, new[] { "WinStar0", "WinStar1", "WinStar2" }.Count(TestKit.IsActive));

@@ -108,6 +108,11 @@ public class GlobalJobTests
     public void J16_DebugPanel_PassesFiveLevelsOfACategory_PassesAll_AddsTenTips()
     {
         TestKit.BootToMenu();
+        // A category with nothing passed yet passes from its own first level.
+        TestKit.Run("tap DebugPass5Btn_2", "wait 0.5");
+        Assert.Equal(29, GlobalData.GetCurPassedLevelForCategory(2));
+        Assert.Equal(3, LevelCategoryPackMgr.GetLevelStars(25));
+        Assert.Equal(0, LevelCategoryPackMgr.GetLevelStars(1));
         TestKit.Run("tap DebugPass5Btn_1", "wait 0.5", "tap DebugPass5Btn_1", "wait 0.5");
         Assert.Equal(10, GlobalData.GetCurPassedLevelForCategory(1));
         Assert.Equal(3, LevelCategoryPackMgr.GetLevelStars(10));
@@ -117,6 +122,7 @@ public class GlobalJobTests
         Assert.Equal("Menu", TestKit.SceneName);
         Assert.Equal(24, GlobalData.GetCurPassedLevelForCategory(1));
         Assert.Equal(48, GlobalData.GetCurPassedLevelForCategory(2));
+        Assert.Equal(72, GlobalData.GetCurPassedLevelForCategory(3));
         TestKit.Run("tap DebugHideBtn");
         Assert.False(TestKit.IsActive("DebugPanel"));
     }

@@ -52,12 +52,16 @@ public class RuleTests_Play
         TestKit.Run("drag 3 3 2 3");
         Assert.Equal("3/3", TestKit.Text("TopBar/MovesText"));
 
+        // Undo loads the board before the last move, and the exit light follows it.
         TestKit.Run("tap OnUndoBtn");
         Assert.Equal("2/3", TestKit.Text("TopBar/MovesText"));
         Assert.Equal("3,3 4,3", BlockCells(3));
+        Assert.Contains("Exit light on", TestKit.Run("show"));
         TestKit.Run("tap OnUndoBtn");
         Assert.Equal("1/3", TestKit.Text("TopBar/MovesText"));
         Assert.Equal("1,4 2,4", BlockCells(2));
+        Assert.Equal("3,3 4,3", BlockCells(3));
+        Assert.DoesNotContain("Exit light on", TestKit.Run("show"));
         // After an undo the same block and axis count again.
         TestKit.Run("drag 3 3 2 3");
         Assert.Equal("2/3", TestKit.Text("TopBar/MovesText"));

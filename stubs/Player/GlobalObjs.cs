@@ -124,9 +124,10 @@ namespace Player
         static void BuildEffects(GameObject root, Transform canvas)
         {
             GetItemEffectMgr effects = root.AddComponent<GetItemEffectMgr>();
-            effects.m_AddTipItemEffect = Kit.UI("AddTipItemEffect", canvas).gameObject;
+            // Both sit in the top right corner, off the board, so a drag is never started on them.
+            effects.m_AddTipItemEffect = Kit.UI("AddTipItemEffect", canvas, 300, 590).gameObject;
             Kit.Text("Label", effects.m_AddTipItemEffect.transform, "+ tip");
-            effects.m_AddStarEffect = Kit.UI("AddStarEffect", canvas).gameObject;
+            effects.m_AddStarEffect = Kit.UI("AddStarEffect", canvas, 300, 590).gameObject;
             Kit.Text("Label", effects.m_AddStarEffect.transform, "+ star");
             // The sparkles start a moment after the star effect shows.
             effects.m_AddStarEffect.AddComponent<DelayParticleEffect>().delayTime = 0.3f;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,12 +18,25 @@ namespace Player
         {
             string scene = args.Length > 0 ? args[0] : "Start";
             Host.Boot(scene);
+            // The first frame runs at once, as Unity's player would, even when no command follows.
+            EngineHost.Step();
             TextReader reader = args.Length > 1 ? new StreamReader(args[1]) : Console.In;
             string line;
             while ((line = reader.ReadLine()) != null)
             {
                 Commands.Execute(line);
             }
+            // The player quits when the input ends; work queued at quit (the map editor saves its hash
+            // library on a pool thread) finishes before the process ends, as in the editor's process.
+            EngineHost.Quit();
+            ThreadPool.GetMaxThreads(out int maxThreads, out int ioThreads);
+            int freeThreads;
+            do
+            {
+                Thread.Sleep(20);
+                ThreadPool.GetAvailableThreads(out freeThreads, out ioThreads);
+            }
+            while (ThreadPool.PendingWorkItemCount > 0 || freeThreads < maxThreads);
             return 0;
         }
     }
