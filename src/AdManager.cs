@@ -58,21 +58,23 @@ public class AdManager : MonoBehaviour
 
     void Update()
     {
-        // Only the main thread touches this list; Update drains it fully each frame.
+        // Ad callbacks add to this list from the SDK's thread, so it is read and changed under its
+        // lock; Update drains it fully each frame.
         while (mActionsWillRunInMainThread.Count > 0)
         {
-            Action action = mActionsWillRunInMainThread[0];
+            Action action;
+            lock (mActionsWillRunInMainThread) { action = mActionsWillRunInMainThread[0]; }
             if (action != null)
             {
                 action();
             }
-            mActionsWillRunInMainThread.RemoveAt(0);
+            lock (mActionsWillRunInMainThread) { mActionsWillRunInMainThread.RemoveAt(0); }
         }
     }
 
     void RunInMainThread(Action action)
     {
-        this.mActionsWillRunInMainThread.Add(action);
+        lock (mActionsWillRunInMainThread) { this.mActionsWillRunInMainThread.Add(action); }
     }
 
     void Init()
@@ -120,8 +122,12 @@ public class AdManager : MonoBehaviour
             return 0;
         }
 
-        // This uses the stored count with no date check, so after a day change it can report fewer
-        // left than CanShowAwardedAdToday allows.
+        // On a new day the whole cap is left, as CanShowAwardedAdToday allows.
+        DateTime now = DateTime.Now;
+        if(mInstance.mLastShowAwardedAdDate.Date != now.Date || mInstance.mLastShowAwardedAdDate.Month != now.Month)
+        {
+            return MaxAwardedAdShowCountADay;
+        }
         return Mathf.Max(0, MaxAwardedAdShowCountADay - mInstance.mAwardedAdShowCountToday);
     }
 
@@ -177,25 +183,28 @@ public class AdManager : MonoBehaviour
             }
 
 			// The first counted show of a day resets the count to 1, and later shows that day add
-			// one.
+			// one; the count and prefs are changed on the main thread, as the callback may not be.
 			if(updateShowAdCount)
 			{
-				DateTime now = DateTime.Now;
-				if(mInstance.mLastShowAwardedAdDate.Date != now.Date || mInstance.mLastShowAwardedAdDate.Month != now.Month)
+				mInstance.RunInMainThread(() =>
 				{
-					mInstance.mLastShowAwardedAdDate = now;
-					mInstance.mAwardedAdShowCountToday = 1;
-				}
-				else
-				{
-					mInstance.mLastShowAwardedAdDate = now;
-					++ mInstance.mAwardedAdShowCountToday;
-				}
+					DateTime now = DateTime.Now;
+					if(mInstance.mLastShowAwardedAdDate.Date != now.Date || mInstance.mLastShowAwardedAdDate.Month != now.Month)
+					{
+						mInstance.mLastShowAwardedAdDate = now;
+						mInstance.mAwardedAdShowCountToday = 1;
+					}
+					else
+					{
+						mInstance.mLastShowAwardedAdDate = now;
+						++ mInstance.mAwardedAdShowCountToday;
+					}
 
-				CryptoPrefs.SetInt("AwardedAdShowCountToday", mInstance.mAwardedAdShowCountToday);
-                CryptoPrefs.SetLong("LastShowAwardedAdDate", mInstance.mLastShowAwardedAdDate.ToBinary());
+					CryptoPrefs.SetInt("AwardedAdShowCountToday", mInstance.mAwardedAdShowCountToday);
+	                CryptoPrefs.SetLong("LastShowAwardedAdDate", mInstance.mLastShowAwardedAdDate.ToBinary());
 
-				CryptoPrefs.Save();
+					CryptoPrefs.Save();
+				});
 			}
         },
         () =>

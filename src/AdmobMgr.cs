@@ -253,6 +253,7 @@ public class AdmobMgr : IAdMgr
                 if(mInterstitialCloseAction != null)
                 {
                     mInterstitialCloseAction();
+                    mInterstitialCloseAction = null;
                 }
             }
         }
@@ -261,6 +262,7 @@ public class AdmobMgr : IAdMgr
             if(mInterstitialCloseAction != null)
             {
                 mInterstitialCloseAction();
+                mInterstitialCloseAction = null;
             }
             RequestInterstitial();
         }
@@ -362,6 +364,7 @@ public class AdmobMgr : IAdMgr
         if (mInterstitialCloseAction != null)
         {
             mInterstitialCloseAction();
+            mInterstitialCloseAction = null;
         }
     }
 
@@ -376,6 +379,7 @@ public class AdmobMgr : IAdMgr
         if (mInterstitialCloseAction != null)
         {
             mInterstitialCloseAction();
+            mInterstitialCloseAction = null;
         }
 
         // Each closed interstitial is replaced by a freshly requested one.
@@ -389,6 +393,7 @@ public class AdmobMgr : IAdMgr
         if (mInterstitialCloseAction != null)
         {
             mInterstitialCloseAction();
+            mInterstitialCloseAction = null;
         }
     }
 

@@ -76,6 +76,9 @@ public class AutomaticBoardBuilder
             // It is reset to 5 whenever a block raises the step count but keeps it under the
             // target.
             int failCount = 5;
+            // Placements rolled back before any search have a budget of their own, so an attempt
+            // where every placement is rolled back ends instead of running forever.
+            int rejectCount = 0;
             DateTime time2 = System.DateTime.Now;
             while (resultBoard == null)
             {
@@ -158,15 +161,29 @@ public class AutomaticBoardBuilder
                         //检查退出口周边是否块被木块全部卡死
                         if (IsExitTotallyBlocked(tempResultBoard))
                         {
-                            tempResultBoard.LoadFromSnapshot(failSnapshot);
-                            continue;
+                            if (rejectCount++ < 500)
+                            {
+                                tempResultBoard.LoadFromSnapshot(failSnapshot);
+                                continue;
+                            }
+                            else
+                            {
+                                break;
+                            }
                         }
 
                         //如果添加木块后，木块活动范围不曾缩小，则放弃这次添加
                         if (!F_新列表的Block可移动性和范围是否比旧列表减小了(oldBlockMoveDataDic, newBlockMoveDataDic))
                         {
-                            tempResultBoard.LoadFromSnapshot(failSnapshot);
-                            continue;
+                            if (rejectCount++ < 500)
+                            {
+                                tempResultBoard.LoadFromSnapshot(failSnapshot);
+                                continue;
+                            }
+                            else
+                            {
+                                break;
+                            }
                         }
                     }
 
@@ -193,8 +210,8 @@ public class AutomaticBoardBuilder
                                 Debug.Log("<color=grey>    步数:" + calculateResultBoard.mUseSteps + "</color>");
                             }
 
-                            // The first solvable result becomes the baseline. The equal-steps
-                            // check below then treats it as a plateau.
+                            // The first solvable result becomes the baseline; the checks below
+                            // compare later boards with it, not the baseline with itself.
                             if (reachGoalBoard == null)
                             {
                                 reachGoalBoard = calculateResultBoard;
@@ -206,7 +223,7 @@ public class AutomaticBoardBuilder
                                 resultBoard.mUseSteps = calculateResultBoard.mUseSteps;
                                 break;
                             }
-                            else if (reachGoalBoard != null && calculateResultBoard.mUseSteps == reachGoalBoard.mUseSteps)
+                            else if (reachGoalBoard != calculateResultBoard && calculateResultBoard.mUseSteps == reachGoalBoard.mUseSteps)
                             {
                                 if (failCount-- > 0)
                                 {
@@ -232,7 +249,7 @@ public class AutomaticBoardBuilder
                                 // tolerance. That board is rebuilt from the snapshot taken before
                                 // the last block was added, because tempResultBoard now holds the
                                 // longer board.
-                                if (maxSteps - reachGoalBoard.mUseSteps <= errorStepRange)
+                                if (reachGoalBoard != calculateResultBoard && maxSteps - reachGoalBoard.mUseSteps <= errorStepRange)
                                 {
                                     resultBoard = BoardData.CreateFromSnapshot(failSnapshot);
                                     resultBoard.mUseSteps = reachGoalBoard.mUseSteps;
@@ -312,6 +329,10 @@ public class AutomaticBoardBuilder
 
         if (resultBoard != null)
         {
+            // The board is labelled with the length of its own solution: a board taken back from
+            // before its last block carries the baseline's count, which a cache hit leaves stale.
+            resultBoard.mUseSteps = (ushort)(outSnapshotOfMoves.Count - 1);
+
             // time1 is taken after the size check, so the time spent before it is not counted.
             TimeSpan timeUseSpan = DateTime.Now - time1;
             // TotalSeconds is divided by 60, so the value logged here is in minutes.
@@ -366,7 +387,7 @@ public class AutomaticBoardBuilder
                 {
                     // This skips block types that would leave fewer than emptySlotCount free
                     // cells.
-                    if (emptyCellList.Count - GetTypeUseCellCount(type) < emptySlotCount)
+                    if (emptyCellList.Count + 1 - GetTypeUseCellCount(type) < emptySlotCount)
                     {
                         continue;
                     }
@@ -416,7 +437,7 @@ public class AutomaticBoardBuilder
             {
                 // Rejects a type when, after it is placed, fewer than one empty cell would remain.
                 // This keeps at least one cell free so that blocks can still move.
-                if (emptyCellList.Count - GetTypeUseCellCount(type) < 1)
+                if (emptyCellList.Count + 1 - GetTypeUseCellCount(type) < 1)
                 {
                     continue;
                 }

@@ -45,8 +45,9 @@ public class AwardMgr : MonoBehaviour
         int lastMonth = CryptoPrefs.GetInt("LastAward_Month", 1);
         int lastDay = CryptoPrefs.GetInt("LastAward_Day", 1);
         int lastDayNumber = CryptoPrefs.GetInt("LastAwardDayNumber", 0);
-		// A stored streak at or past the number of icons starts over from day 1.
-		if(lastDayNumber >= m_AwardDayIconList.Length)
+		// A stored streak at or past the number of icons starts over from day 1 on the next claim;
+		// the streak shown later in the same run stays on its last day.
+		if(!mReturnFromMenu && lastDayNumber >= m_AwardDayIconList.Length)
 		{
 			lastDayNumber = 0;
 		}

@@ -216,8 +216,13 @@ public class BlockPicker : MonoBehaviour {
                             {
                                 mPutdownBlockHandler(mBlockDragInfo, atRow, atCol);
                             }
-                            // If adding fails, the drag info is kept and no sound plays; the block
-                            // is not put back here.
+                            mBlockDragInfo = null;
+                        }
+                        else
+                        {
+                            //if adding failed, the new block is put back as a moved one is
+                            mBlockDragInfo.PutBack(null);
+                            SoundMgr.PlaySoundEffect("BlockPutFailed");
                             mBlockDragInfo = null;
                         }
                     }

@@ -27,7 +27,7 @@ public class BoardHashLibrary
 			try 
 			{
 				Debug.Log ( "Load Hash Library:" + f );
-				BinaryReader br = new BinaryReader(new FileStream(f, FileMode.Open));
+				using BinaryReader br = new BinaryReader(new FileStream(f, FileMode.Open));
 				// File layout: an Int32 entry count, then that many Int32 hash plus Int16 steps
 				// pairs.
 				int num = br.ReadInt32 ();
@@ -64,7 +64,7 @@ public class BoardHashLibrary
 				{
 					// OpenOrCreate does not truncate, so a shorter save leaves old bytes past the
 					// new end.
-					BinaryWriter bw = new BinaryWriter(new FileStream(mSaveFileName, FileMode.OpenOrCreate));
+					using BinaryWriter bw = new BinaryWriter(new FileStream(mSaveFileName, FileMode.OpenOrCreate));
 					bw.Write(mData.Count);
 					foreach (var kv in mData)
 					{

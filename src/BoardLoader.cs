@@ -13,11 +13,11 @@ public class BoardLoader{
         Board board = null;
         // Path is relative to the project folder, so this variant reads the asset files directly
         // from disk.
-        BinaryReader reader = IOHelper.CreateFileStreamReader("Assets/Resources/Levels/" +  levelID.ToString() + ".bytes");
+        using BinaryReader reader = IOHelper.CreateFileStreamReader("Assets/Resources/Levels/" +  levelID.ToString() + ".bytes");
         if(reader != null)
         {
             // The static level entry is required for the board type; when missing the method
-            // returns null without closing the reader.
+            // returns null, and the reader is closed on the way out.
             if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(levelID))
             {
                 Debug.LogError("No LevelData in StaticDataMgr with id:" + levelID);
@@ -53,7 +53,7 @@ public class BoardLoader{
         BoardData data = null;
         // Only the byte file is read here; the static level entry is checked but its data is
         // unused.
-        BinaryReader reader = IOHelper.CreateFileStreamReader("Assets/Resources/Levels/" + levelID.ToString() + ".bytes");
+        using BinaryReader reader = IOHelper.CreateFileStreamReader("Assets/Resources/Levels/" + levelID.ToString() + ".bytes");
         if (reader != null)
         {
             if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(levelID))

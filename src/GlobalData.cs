@@ -48,6 +48,8 @@ public class GlobalData : MonoBehaviour
 
     void OnDestroy()
     {
+        SceneManager.activeSceneChanged -= new UnityEngine.Events.UnityAction<Scene,Scene>(this.OnSceneChanged);
+
         // Without this guard, destroying the object before Load() ran would overwrite stored data
         // with default values.
         if (sIsLoaded)

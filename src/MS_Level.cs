@@ -326,7 +326,7 @@ public class MS_Level : LogicStateBase {
                         {
                             //auto scroll back to near value stage
                             mDestScrollValue = mHScrollerValueStages[index];
-                            mCategoryListCurPage = index;
+                            mCategoryListCurPage = index + 1;
                             break;
                         }
                     }
@@ -367,7 +367,7 @@ public class MS_Level : LogicStateBase {
         {
             float x = m_CategoryListScrollRect.horizontalNormalizedPosition;
             // Speed in normalized units per second. It shrinks as the group count grows.
-            float v = 10 / DataOfCategory.LevelCategoryPackMgr.mGroupTypeDic.Count;
+            float v = 10f / DataOfCategory.LevelCategoryPackMgr.mGroupTypeDic.Count;
             if (x > mDestScrollValue)
             {
                 x = x - Time.deltaTime * v;

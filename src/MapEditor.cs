@@ -538,24 +538,26 @@ public class MapEditor : MonoBehaviour
                 return;
             }
             // The level name must be a number, and it is used as the level ID and the file name.
-            if (!ushort.TryParse(mapName, out mCurLevelID))
+            // The current level changes only once the new one is made.
+            if (!ushort.TryParse(mapName, out ushort levelID))
             {
                 Debug.LogError("Map name must be equal with map id. Number only");
                 return;
             }
 
-            if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(mCurLevelID))
+            if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(levelID))
             {
                 Debug.LogError("No Level id of " + mapName + " in Level.Xml. Add to Level.Xml first");
                 return;
             }
-            mCurLevelData = StaticData.StaticDataMgr.mInstance.mLevelDataMap[mCurLevelID];
             // New never replaces an existing file; use Load for that.
             if (System.IO.File.Exists("Assets/Resources/Levels/" + mapName + ".bytes") == true)
             {
                 Debug.LogError("Name already exists");
                 return;
             }
+            mCurLevelID = levelID;
+            mCurLevelData = StaticData.StaticDataMgr.mInstance.mLevelDataMap[mCurLevelID];
             this.CreateEmptyBoard(mapName, mCurLevelData.mBoardType);
             m_CurMapNameText.text = "当前地图:" + mapName;
 
@@ -596,13 +598,14 @@ public class MapEditor : MonoBehaviour
                 Debug.LogError("Name can't be null");
                 return;
             }
-            if (!ushort.TryParse(mapName, out mCurLevelID))
+            // The current level changes only once the level is loaded.
+            if (!ushort.TryParse(mapName, out ushort levelID))
             {
                 Debug.LogError("Map name must be equal with map id. Number only");
                 return;
             }
 
-            if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(mCurLevelID))
+            if (!StaticData.StaticDataMgr.mInstance.mLevelDataMap.ContainsKey(levelID))
             {
                 Debug.LogError("No map id of " + mapName + " in Level.Xml. Add to Level.Xml first");
                 return;
@@ -616,14 +619,14 @@ public class MapEditor : MonoBehaviour
             }
 
 
-            mCurLevelData = StaticData.StaticDataMgr.mInstance.mLevelDataMap[mCurLevelID];
+            mCurLevelData = StaticData.StaticDataMgr.mInstance.mLevelDataMap[levelID];
             if (this.mBoard != null)
             {
                 UnityEngine.Object.Destroy(this.mBoard.gameObject);
                 this.mBoard = null;
             }
 
-            LoadBoardFromFile(mCurLevelID);
+            LoadBoardFromFile(levelID);
             m_CurMapNameText.text = "当前地图:" + mapName;
             this.mDirty = false;
             this.AddASnapshot();
@@ -745,7 +748,7 @@ public class MapEditor : MonoBehaviour
             this.mAutoCreatedMap = AutomaticBoardBuilder.BuildABoard(
                 this.mCurLevelData.mUnlockMoveCnt,
                 (byte)this.mCurLevelData.mRow,
-                (byte)this.mCurLevelData.mRow,
+                (byte)this.mCurLevelData.mCol,
                 this.mAutoCreateMapMoveList,
                 GetExcludedTypes(this.mCurLevelData));
 
@@ -919,9 +922,10 @@ public class MapEditor : MonoBehaviour
         // levels; on a single-core machine the value is still 1. With 8 cores, 7 builds run at
         // once.
         int threadCount = Mathf.Max(1, System.Environment.ProcessorCount - 1);
-        while (this.mBatchBuildLevelIDs.Count > 0)
+        // Running builds keep the loop going, since a failed one puts its ID back in the queue.
+        while (this.mBatchBuildLevelIDs.Count > 0 || this.mThreadCount > 0)
         {
-            if (this.mThreadCount < threadCount)
+            if (this.mThreadCount < threadCount && this.mBatchBuildLevelIDs.Count > 0)
             {
                 ushort levelId = 0;
                 lock (this.mBatchBuildLevelIDs)
@@ -939,8 +943,8 @@ public class MapEditor : MonoBehaviour
 
                 // Each build runs on a pool thread, so it only touches levelData and locals
                 // captured here; the coroutine polls mThreadCount every 0.1 s to decide when
-                // another slot is free.
-                mThreadCount++;
+                // another slot is free. Workers may end at once, so the count is changed atomically.
+                System.Threading.Interlocked.Increment(ref mThreadCount);
                 System.Threading.ThreadPool.QueueUserWorkItem((state) =>
                 {
 
@@ -950,7 +954,7 @@ public class MapEditor : MonoBehaviour
                         Debug.Log("开始计算关卡" + levelId);
                         var moveList = new List<BoardSnapshot>();
                         var board1 = AutomaticBoardBuilder.BuildABoard(levelData.mUnlockMoveCnt,
-                            (byte)levelData.mRow, (byte)levelData.mRow,
+                            (byte)levelData.mRow, (byte)levelData.mCol,
                             moveList,
                             GetExcludedTypes(levelData));
                         if (board1 != null)
@@ -986,7 +990,7 @@ public class MapEditor : MonoBehaviour
                         }
                     }
 
-                    this.mThreadCount--;
+                    System.Threading.Interlocked.Decrement(ref this.mThreadCount);
                 });
             }
             yield return new WaitForSeconds(0.1f);

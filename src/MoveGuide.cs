@@ -101,7 +101,10 @@ public class MoveGuide : MonoBehaviour {
 
         SetUIItemsScale(board.transform.localScale.x * gridScale);
 
-        // Restarts the tutorial from the first recorded move of the newly given board.
+        // Restarts the tutorial from the first recorded move of the newly given board; the guide of
+        // the board before is taken down first.
+        mInstance.HideGuide();
+        mInstance.mMoveDestBoardDataSnapshot = null;
         mInstance.mCurMoveIndex = 0;
         mInstance.ShowNextGuide();
     }

@@ -136,7 +136,10 @@ public class OnlineTimeGetGiftPanel : MonoBehaviour
 
     public void OnCloseBtn()
     {
-        // Closing still grants the base reward.
-        OnClickClaimBtn();
+        // Closing still grants the base reward, unless claim or double was pressed already.
+        if (m_ClaimBtn.interactable)
+        {
+            OnClickClaimBtn();
+        }
     }
 }

@@ -29,7 +29,8 @@ public class OpenGiftPanel : MonoBehaviour {
     {
         m_WatchAdBtn.interactable = true;
         // Range(1,100) with int arguments returns 1 to 99, so values 91 to 99 give a double
-        // reward, about 9 in 99.
+        // reward, about 9 in 99; each opening rolls anew.
+        mAddTipCount = 1;
         if (UnityEngine.Random.Range(1,100) > 90)
         {
             mAddTipCount = 2;
@@ -39,6 +40,8 @@ public class OpenGiftPanel : MonoBehaviour {
         // The base reward is paid after 1.5 seconds, and only if the panel is still active then.
         Invoke("PayDefaultItem", 1.5f);
 
+        // The ad button hides the bar; each opening shows it and counts down again.
+        m_TimeCountDown.gameObject.SetActive(true);
         m_TimeCountDown.value = 1f;
 
         StartCoroutine(TimeCountingDown());

@@ -94,9 +94,8 @@ public class PackBoxMgr : MonoBehaviour {
             curScrollerValue = Mathf.Max(0, curScrollerValue);
             curScrollerValue = Mathf.Min(1, curScrollerValue);
 
-            // The snap threshold is half a page step. This needs at least two pages, or the index
-            // is out of range.
-            float deltaScollValue = 0.5f * (mScrollerValueStages[1] - mScrollerValueStages[0]);
+            // The snap threshold is half a page step.
+            float deltaScollValue = 0.5f * mScrollStep;
 
             // A drag of 30% of the screen width or more flips a page in the drag direction; a
             // shorter one snaps to the nearest page.
@@ -130,9 +129,8 @@ public class PackBoxMgr : MonoBehaviour {
                     if (Mathf.Abs(mScrollerValueStages[i] - curScrollerValue) <= deltaScollValue)
                     {
                         mDestScrollValue = mScrollerValueStages[i];
-                        // Here mCurPage is set to a 0-based index, while OnScrollerValueChanged
-                        // stores page numbers from 1.
-                        mCurPage = i;
+                        // Page numbers start from 1, as OnScrollerValueChanged stores them.
+                        mCurPage = i + 1;
                         break;
                     }
                 }
@@ -165,7 +163,7 @@ public class PackBoxMgr : MonoBehaviour {
             if(curScrollerValue == mDestScrollValue)
             {
                 mNeedAutoScroll = false;
-                LoadPreAndNextLevelIconPreviews(mCurPage);
+                LoadPreAndNextLevelIconPreviews(mCurPage - 1);
             }
 
             m_PackBoxScroller.horizontalNormalizedPosition = curScrollerValue;
@@ -204,9 +202,8 @@ public class PackBoxMgr : MonoBehaviour {
 
         //按Pack的数量来平分进度
         mScrollerValueStages = new float[category.mPackList.Count];
-        // For example, 5 packs give stages 0, 0.25, 0.5, 0.75 and 1. A single pack divides by
-        // zero, giving NaN stages.
-        mScrollStep = 1.0f / (mScrollerValueStages.Length - 1);
+        // For example, 5 packs give stages 0, 0.25, 0.5, 0.75 and 1; a single pack gives stage 0.
+        mScrollStep = 1.0f / Mathf.Max(1, mScrollerValueStages.Length - 1);
         for (int i = 0; i < mScrollerValueStages.Length; i++)
         {
             mScrollerValueStages[i] = i * mScrollStep;
@@ -334,9 +331,8 @@ public class PackBoxMgr : MonoBehaviour {
     {
         try
         {
-            // Index 0 is never refreshed here, because the check is > 0. Missing or null boxes are
-            // swallowed by the empty catch.
-            if (curPageIndex - 1 > 0)
+            // Missing or null boxes are swallowed by the empty catch.
+            if (curPageIndex - 1 >= 0)
             {
                 mPackBoxList[curPageIndex - 1].UpdateLevelIconPreviews();
             }

@@ -33,11 +33,13 @@ public class PreviewCreator : MonoBehaviour
 
     void Start()
     {
-        // The map editor builds previews on demand only, so the background pass is skipped there;
-        // the scaled textures those previews need are made at once.
+        // Must run before any preview is drawn, since GetBlockTexture returns null for a board
+        // size with no scaled set; a preview may be asked for at once.
+        CreateScaledBlockTextures();
+
+        // The map editor builds previews on demand only, so the background pass is skipped there.
         if (SceneManager.GetActiveScene().name == "MapEditor")
         {
-            CreateScaledBlockTextures();
             return;
         }
 
@@ -52,10 +54,6 @@ public class PreviewCreator : MonoBehaviour
     {
         //Wait for game data loaded.
         yield return new WaitForSeconds(1.5f);
-
-        // Must run before any preview is drawn, since GetBlockTexture returns null for a board
-        // size with no scaled set.
-        CreateScaledBlockTextures();
         yield return null;
 
         //Get lsit of levels to be created.

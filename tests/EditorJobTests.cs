@@ -102,6 +102,18 @@ public class EditorJobTests
         BoardSnapshot level6 = TestKit.Board.mBoardData.CreateSnapshot();
         TestKit.Run("key Undo");
         Assert.True(level6.IsEqual(TestKit.Board.mBoardData.CreateSnapshot()));
+
+        // A new block dropped onto other blocks goes back: it is no longer held.
+        Cmd("h2");
+        TestKit.Run("key Add", ClickBetween(1, 1, 1, 2));
+        Assert.Null(BlockPicker.CurDragInfo);
+        Assert.True(level6.IsEqual(TestKit.Board.mBoardData.CreateSnapshot()));
+
+        // New on a level that has a file keeps the open one: Save writes level 6, not level 3.
+        byte[] level3 = File.ReadAllBytes(Level(3));
+        Assert.Contains("Name already exists", TestKit.Run("key New", "type 3", "key Return"));
+        Assert.Contains("Board Saved:6", TestKit.Run("key Save"));
+        Assert.Equal(level3, File.ReadAllBytes(Level(3)));
     }
 
     [Fact]

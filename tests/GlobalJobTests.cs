@@ -30,7 +30,8 @@ public class GlobalJobTests
         TestKit.Run("tap GiftBox1", "wait 1");
         Assert.False(TestKit.IsActive("OnlineTimeChooseGiftPanel"));
         int count = int.Parse(TestKit.Text("GiftItemCount").Substring(1));
-        TestKit.Run("tap GiftClaimBtn", "wait 2");
+        // Closing the panel while it slides away pays nothing more.
+        TestKit.Run("tap GiftClaimBtn", "tap GiftCloseBtn", "wait 2");
         Assert.Equal(tips + stars + count, GlobalData.TipItemCount + LevelCategoryPackMgr.TotalStars);
         Assert.False(TestKit.IsActive("OnlineTimeGetGiftPanel"));
         Assert.StartsWith("02:5", TestKit.Text("OnlineTimeText"));

@@ -121,6 +121,18 @@ public class MenuJobTests
     }
 
     [Fact]
+    public void LevelPreviews_DrawTheBlocks_EvenWhenAskedForAtOnce()
+    {
+        TestKit.Boot("Start");
+        TestKit.Run("wait 0.1");
+
+        UnityEngine.Texture2D preview = PreviewCreator.CreatePreviewForLevel(1, false).texture;
+
+        // Level 1's red block lies across the middle row.
+        Assert.Contains(System.Linq.Enumerable.Range(0, preview.width), x => preview.GetPixel(x, preview.height / 2).r > 0.9f);
+    }
+
+    [Fact]
     public void J12_Shop_ShowsTheTipCount_AnAdPaysTwoTips_ReturnCloses()
     {
         TestKit.BootToMenu();

@@ -150,6 +150,11 @@ public class RuleTests_Board
         a.TryBlockMoveDown(2);
         a.mBoardMoves = new BoardMoves();
         Assert.False(a.CreateSnapshot().IsEqual(original));
+        // Cells that read the same when written one after another are still different boards.
+        BoardSnapshot oneTwelve = new BoardSnapshot(1, 2), elevenTwo = new BoardSnapshot(1, 2);
+        oneTwelve.mData = new ushort[] { 1, 12 };
+        elevenTwo.mData = new ushort[] { 11, 2 };
+        Assert.False(oneTwelve.IsEqual(elevenTwo));
 
         // Back onto the same board (its cells are reused), and onto a new one.
         a.LoadFromSnapshot(original);
@@ -272,5 +277,19 @@ public class RuleTests_Board
             }
             Assert.Equal(replay.GetRedBlock().BlockID, replay.GetExitCell().mBlockID);
         }
+    }
+
+    [Fact]
+    public void Builder_GivesUp_WhenNoBlockOfTheAllowedTypesCanBeKept()
+    {
+        TestKit.Boot("Start");
+        BoardHashLibrary.Load();
+        // H_2 only: one in the exit row shuts the exit, one elsewhere leaves the red block's way as it was.
+        EBlockType[] excluded = { EBlockType.H_3, EBlockType.H_4, EBlockType.V_2, EBlockType.V_3, EBlockType.V_4, EBlockType.SQ_2 };
+
+        var build = System.Threading.Tasks.Task.Run(() => AutomaticBoardBuilder.BuildABoard(5, 6, 6, new List<BoardSnapshot>(), excluded));
+
+        Assert.True(build.Wait(30000), "the build never ends");
+        Assert.Null(build.Result);
     }
 }

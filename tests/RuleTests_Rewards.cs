@@ -1,5 +1,7 @@
 // Rule tests of the rewards: the daily award's streak (AwardMgr), the online-time countdown, the rewarded-ad daily cap (AdManager).
 using System;
+using System.Reflection;
+using GoogleMobileAds.Api;
 using Xunit;
 
 public class RuleTests_Rewards
@@ -78,6 +80,26 @@ public class RuleTests_Rewards
         TestKit.Restart("Start");
         TestKit.Run("wait 0.1");
         Assert.False(AdManager.CanShowAwardedAdToday());
+    }
+
+    [Fact]
+    public void Interstitials_TheCloseActionRunsOnce_WhenTheNextAdFailsToLoad()
+    {
+        TestKit.Boot("Start");
+        Assert.True(TestKit.WaitUntil(AdManager.IsAwardedAdValid, 5));
+        AdmobMgr admob = (AdmobMgr)typeof(AdManager).GetField("mCurInterstitialMgr", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AdManager.mInstance);
+        AdFailedToLoadEventArgs noFill = new AdFailedToLoadEventArgs { Message = "No fill" };
+        int closes = 0;
+
+        // Shown and closed; then the ad requested in its place fails to load.
+        AdManager.ShowInterstitial(() => closes++);
+        Assert.True(TestKit.StepUntil(() => closes == 1));
+        admob.HandleOnAdFailedToLoad(null, noFill);
+        // Skipped, as no ad is loaded yet: it closes at once, and not again when the load fails.
+        AdManager.ShowInterstitial(() => closes++);
+        admob.HandleOnAdFailedToLoad(null, noFill);
+        TestKit.Run("wait 0.1");
+        Assert.Equal(2, closes);
     }
 
     [Fact]

@@ -181,6 +181,7 @@ namespace DataOfBoard
             }
 
             var hasMoveData = br.ReadByte() == 1;
+            mBoardMoves = null;
             if (hasMoveData)
             {
                 mBoardMoves = new BoardMoves();

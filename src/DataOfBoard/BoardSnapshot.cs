@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 
 namespace DataOfBoard
@@ -46,14 +47,14 @@ namespace DataOfBoard
                 return false;
             }
             
-            // Equality is decided by the hash alone; mData is not compared element by element. A
-            // null array on either side is never equal.
+            // The hash rules out most boards at once; the cells are then compared one by one, since
+            // different boards can give the same text. A null array on either side is never equal.
             if (Hash != other.Hash)
             {
                 return false;
             }
 
-            return true;
+            return mData.SequenceEqual(other.mData);
         }
     }
 }

@@ -16,10 +16,10 @@ namespace DataOfCategory
         public static Dictionary<ushort, GroupType> mGroupTypeDic = new Dictionary<ushort, GroupType>();
         public static void Load()
         {
-            // mGroupTypeDic is not cleared, so a second Load reuses the group types and their
-            // category lists still hold the categories from the previous load.
+            // A second Load builds every map anew.
             mLevelDic.Clear();
             mCategoryDic.Clear();
+            mGroupTypeDic.Clear();
             foreach (var kvp in StaticDataMgr.mInstance.mPackDataMap)
             {
                 var packData = kvp.Value;
