@@ -922,7 +922,8 @@ public class MapEditor : MonoBehaviour
         // levels; on a single-core machine the value is still 1. With 8 cores, 7 builds run at
         // once.
         int threadCount = Mathf.Max(1, System.Environment.ProcessorCount - 1);
-        // Running builds keep the loop going, since a failed one puts its ID back in the queue.
+        // Running builds keep the loop going, since a failed one puts its ID back in the queue; so
+        // mCalculating stays set until every running build has finished.
         while (this.mBatchBuildLevelIDs.Count > 0 || this.mThreadCount > 0)
         {
             if (this.mThreadCount < threadCount && this.mBatchBuildLevelIDs.Count > 0)
@@ -993,13 +994,6 @@ public class MapEditor : MonoBehaviour
                     System.Threading.Interlocked.Decrement(ref this.mThreadCount);
                 });
             }
-            yield return new WaitForSeconds(0.1f);
-        }
-
-        // The queue can be empty while workers are still writing files, so mCalculating stays set
-        // until every running build has finished.
-        while (this.mThreadCount > 0)
-        {
             yield return new WaitForSeconds(0.1f);
         }
 
