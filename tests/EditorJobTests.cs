@@ -1,4 +1,4 @@
-// Job tests J17, J18: the map editor, editing and generating levels (JOBS.md).
+// Job tests of the map editor: editing and generating levels.
 using System.IO;
 using System.Linq;
 using DataOfBoard;
@@ -57,7 +57,7 @@ public class EditorJobTests
     }
 
     [Fact]
-    public void J17_MapEditor_NewBoard_AddSelectDeleteUndo_SaveSolvesAndWrites_OpenAndStep()
+    public void MapEditor_NewBoard_AddSelectDeleteUndo_SaveSolvesAndWrites_OpenAndStep()
     {
         TestKit.Boot("MapEditor");
         File.Delete(Level(3));
@@ -117,7 +117,7 @@ public class EditorJobTests
     }
 
     [Fact]
-    public void J18_MapEditor_BuildAndPlayItsMoves_BatchBuild_Solve_Check_Recycle_Refill_Previews()
+    public void MapEditor_BuildAndPlayItsMoves_BatchBuild_Solve_Check_Recycle_Refill_Previews()
     {
         TestKit.Boot("MapEditor");
         TestKit.Run("wait 0.5", "key Open", "type 1", "key Return", "key Build");

@@ -1,4 +1,4 @@
-// Job tests J5-J9: playing a level, in-game controls, hints, result rewards, the pass-level task (JOBS.md).
+// Job tests of play: playing a level, in-game controls, hints, result rewards, the pass-level task.
 using System.Linq;
 using DataOfCategory;
 using UnityEngine;
@@ -24,7 +24,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J5_PlayALevel_BlocksSlideAlongTheirAxisInFreeCells_MovesCount_TheRedBlockOnTheExitWins()
+    public void PlayALevel_BlocksSlideAlongTheirAxisInFreeCells_MovesCount_TheRedBlockOnTheExitWins()
     {
         // Level 2 with 3 stars and 6 extra stars: the 3 stars of this win reach Normal's 12.
         PlayNextLevel(("CurPassedLevel_1", 2), ("StartCount_2", 3), ("ExtraStars", 6));
@@ -81,7 +81,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J6_InGameControls_Undo_Restart_Pause_PreviousAndNext_NewCategoryBanner_Screenshot()
+    public void InGameControls_Undo_Restart_Pause_PreviousAndNext_NewCategoryBanner_Screenshot()
     {
         PlayNextLevel(("CurPassedLevel_1", 24), ("CurPassedLevel_2", 24));
         // Level 25, Normal's first: its banner shows for 2 seconds.
@@ -123,7 +123,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J7_Hint_ATipItemReplaysTheLevelWithTheMoveGuide_NoItemsAnAdGivesOne()
+    public void Hint_ATipItemReplaysTheLevelWithTheMoveGuide_NoItemsAnAdGivesOne()
     {
         PlayNextLevel(("CurPassedLevel_1", 2), ("TipItemCount", 0));
         TestKit.Run("wait 1");
@@ -155,7 +155,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J8_ResultRewards_AGiftEveryFifthLevel_DoubledByAnAd_ElseAnAdForATip_AndInterstitials()
+    public void ResultRewards_AGiftEveryFifthLevel_DoubledByAnAd_ElseAnAdForATip_AndInterstitials()
     {
         PlayNextLevel(("CurPassedLevel_1", 4));
         // Level 5's first play shows the help.
@@ -184,7 +184,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J9_PassLevelTask_EachWinShowsProgress_TheTenthPaysAndRestarts()
+    public void PassLevelTask_EachWinShowsProgress_TheTenthPaysAndRestarts()
     {
         PlayNextLevel(("CurPassedLevel_1", 2));
         Assert.True(TestKit.StepUntil(() => TestKit.Text("TextIconTipPanel/Text") == "Pass 10 levels to win a reward"));

@@ -1,5 +1,5 @@
-// Job tests J10, J11, J14-J16, J19: the services on GlobalObjs and every scene (online-time reward, notices, saved
-// progress, analytics, debug panel, scene helpers) (JOBS.md).
+// Job tests of the services on GlobalObjs and every scene: online-time reward, notices, saved progress,
+// analytics, debug panel, scene helpers.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,7 +11,7 @@ using Xunit;
 public class GlobalJobTests
 {
     [Fact]
-    public void J10_OnlineTimeReward_CountsDownAcrossRuns_ThenAGiftBoxPays_AndTheCountdownRestarts()
+    public void OnlineTimeReward_CountsDownAcrossRuns_ThenAGiftBoxPays_AndTheCountdownRestarts()
     {
         TestKit.BootToMenu();
         Assert.StartsWith("02:5", TestKit.Text("OnlineTimeText"));
@@ -38,7 +38,7 @@ public class GlobalJobTests
     }
 
     [Fact]
-    public void J11_Notices_QueueAndShowOneAtATime_AClickShortensTheStay_PickupEffectsPlay()
+    public void Notices_QueueAndShowOneAtATime_AClickShortensTheStay_PickupEffectsPlay()
     {
         TestKit.Boot("Start");
         TestKit.Run("wait 4");
@@ -53,7 +53,7 @@ public class GlobalJobTests
     }
 
     [Fact]
-    public void J14_SavedProgress_PersistsEncryptedAcrossRuns_ClearDataWipesIt()
+    public void SavedProgress_PersistsEncryptedAcrossRuns_ClearDataWipesIt()
     {
         TestKit.BootToMenu();
         TestKit.Run("tap PlayBtn", "wait 1");
@@ -85,7 +85,7 @@ public class GlobalJobTests
     }
 
     [Fact]
-    public void J15_Analytics_PageLevelAndItemEventsReachThePlugin_AndTheDemoScenes()
+    public void Analytics_PageLevelAndItemEventsReachThePlugin_AndTheDemoScenes()
     {
         TestKit.BootToMenu();
         TestKit.Run("tap PlayBtn", "wait 1");
@@ -106,7 +106,7 @@ public class GlobalJobTests
     }
 
     [Fact]
-    public void J16_DebugPanel_PassesFiveLevelsOfACategory_PassesAll_AddsTenTips()
+    public void DebugPanel_PassesFiveLevelsOfACategory_PassesAll_AddsTenTips()
     {
         TestKit.BootToMenu();
         // A category with nothing passed yet passes from its own first level.
@@ -129,7 +129,7 @@ public class GlobalJobTests
     }
 
     [Fact]
-    public void J19_SceneHelpers_EachDoesItsPartWhereTheScenePlacesIt()
+    public void SceneHelpers_EachDoesItsPartWhereTheScenePlacesIt()
     {
         // A scene started without GlobalObjs goes back to Start (AutoReturnStartScene); GlobalObjs then stays (DontDestroy).
         TestKit.Boot("Menu");

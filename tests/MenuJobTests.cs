@@ -1,4 +1,4 @@
-// Job tests J1-J4, J12, J13: launch, daily award, start menu, level select, shop, ads (JOBS.md), driven through the Player's scenes and commands.
+// Job tests of the menus: launch, daily award, start menu, level select, shop, ads, driven through the Player's scenes and commands.
 using System;
 using DataOfCategory;
 using UnityEngine.UI;
@@ -7,7 +7,7 @@ using Xunit;
 public class MenuJobTests
 {
     [Fact]
-    public void J1_Launch_PlaysTheLogo_LoadsTablesAndProgress_CountsTheOpen_ThenOpensTheDailyAward()
+    public void Launch_PlaysTheLogo_LoadsTablesAndProgress_CountsTheOpen_ThenOpensTheDailyAward()
     {
         TestKit.Boot("Start");
         TestKit.Run("wait 1");
@@ -24,7 +24,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J2_DailyAward_ContinuesTheStreak_PaysOnClaim_ThenShowsOnlyTheStreakOnTheSameDay()
+    public void DailyAward_ContinuesTheStreak_PaysOnClaim_ThenShowsOnlyTheStreakOnTheSameDay()
     {
         TestKit.Boot("Start");
         DateTime yesterday = DateTime.Now.AddDays(-1);
@@ -56,7 +56,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J3_StartMenu_PrivacyUntilAccepted_Help_AndTheRateDialogOnTheThirdVisit()
+    public void StartMenu_PrivacyUntilAccepted_Help_AndTheRateDialogOnTheThirdVisit()
     {
         TestKit.Boot("Start");
         TestKit.Run("wait 4", "tap ClaimBtn", "wait 3");
@@ -85,7 +85,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J4_LevelSelect_PagesAndCategories_UnlockByAd_PacksOfLevelIcons_PlayAnOpenLevel()
+    public void LevelSelect_PagesAndCategories_UnlockByAd_PacksOfLevelIcons_PlayAnOpenLevel()
     {
         TestKit.BootToMenu();
         TestKit.Run("tap DebugPass5Btn_1", "wait 1", "tap PlayBtn", "wait 1");
@@ -133,7 +133,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J12_Shop_ShowsTheTipCount_AnAdPaysTwoTips_ReturnCloses()
+    public void Shop_ShowsTheTipCount_AnAdPaysTwoTips_ReturnCloses()
     {
         TestKit.BootToMenu();
         TestKit.Run("tap ShopBtn", "wait 0.5");
@@ -146,7 +146,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J13_Ads_AfterTheConsentReport_BannerAndRewardedAds_AdSettingsOnlyInEurope()
+    public void Ads_AfterTheConsentReport_BannerAndRewardedAds_AdSettingsOnlyInEurope()
     {
         TestKit.BootToMenu();
         Assert.False(TestKit.IsActive("AdSettingBtn"));

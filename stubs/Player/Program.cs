@@ -65,7 +65,7 @@ namespace Player
         }
     }
 
-    /// <summary>The Player's commands (DESIGN.md "The Player"), one a line.</summary>
+    /// <summary>The Player's commands, one a line (see README.md).</summary>
     public static class Commands
     {
         public static void Execute(string line)
