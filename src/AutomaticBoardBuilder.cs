@@ -754,7 +754,7 @@ public class AutomaticBoardBuilder
                                     return newCreatedNodeList;
                                 }
                                 else if (blockData.IsRed
-                                    || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataList, curBlockMoveDataDic))
+                                    || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataDic, curBlockMoveDataDic))
                                 {
                                     DepthTreeNode newNode = curNode.AddChild(newBoardSnapshot, curBlockMoveDataDic);
                                     newNode.mMoveBlockID = blockData.BlockID;
@@ -781,7 +781,7 @@ public class AutomaticBoardBuilder
                                     newCreatedNodeList.Add(foundGoalNode);
                                     return newCreatedNodeList;
                                 }
-                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataList, curBlockMoveDataDic))
+                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataDic, curBlockMoveDataDic))
                                 {
                                     DepthTreeNode newNode = curNode.AddChild(newBoardSnapshot, curBlockMoveDataDic);
                                     newNode.mMoveBlockID = blockData.BlockID;
@@ -808,7 +808,7 @@ public class AutomaticBoardBuilder
                                     newCreatedNodeList.Add(foundGoalNode);
                                     return newCreatedNodeList;
                                 }
-                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataList, curBlockMoveDataDic))
+                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataDic, curBlockMoveDataDic))
                                 {
                                     DepthTreeNode newNode = curNode.AddChild(newBoardSnapshot, curBlockMoveDataDic);
                                     newNode.mMoveBlockID = blockData.BlockID;
@@ -835,7 +835,7 @@ public class AutomaticBoardBuilder
                                     newCreatedNodeList.Add(foundGoalNode);
                                     return newCreatedNodeList;
                                 }
-                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataList, curBlockMoveDataDic))
+                                else if (blockData.IsRed || F_新列表的Block可移动性和范围是否比旧列表增加了(curNode.mBlockMoveableDataDic, curBlockMoveDataDic))
                                 {
                                     DepthTreeNode newNode = curNode.AddChild(newBoardSnapshot, curBlockMoveDataDic);
                                     newNode.mMoveBlockID = blockData.BlockID;

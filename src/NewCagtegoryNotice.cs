@@ -17,7 +17,7 @@ public class NewCagtegoryNotice : MonoBehaviour
             return;
         // Shows only when the current level is the category's start level and it has not been
         // started before.
-        if (GameLogic.mCurLevelData.mPack.mCategory.mStartLevelID == GameLogic.mCurLevelData.mData.mID && GameLogic.mCurLevelData.mStartCount == 0)
+        if (GameLogic.mCurLevelData.mPack.mCategory.mStartLevelID == GameLogic.mCurLevelData.mData.mID && GameLogic.mCurLevelData.mStarCount == 0)
         {
             ushort categoryID = GameLogic.mCurLevelData.mPack.mCategory.mCategoryID;
             if (StaticData.StringMgr.IsChinese)

@@ -92,7 +92,7 @@ public class UnlockPanel : MonoBehaviour
         mCategoryID = categoryID;
 
         DataOfCategory.Category category = DataOfCategory.LevelCategoryPackMgr.GetCategory(categoryID);
-        int needStarCount = category.mFirstPack.mData.mUnlockStartCount;
+        int needStarCount = category.mFirstPack.mData.mUnlockStarCount;
         int ownedStarCount = DataOfCategory.LevelCategoryPackMgr.TotalStars;
 
         // Clamped at 0. Needing 30 with 12 owned shows "12/30" and 18.

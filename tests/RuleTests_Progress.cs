@@ -31,7 +31,7 @@ public class RuleTests_Progress
         Assert.Equal((3, true), (game.mCurPlayStars, game.mCurPlayIsBestMoves));
 
         game.UpdateAndSaveCurLevelStarsAndBestMoves(9);
-        Assert.Equal((3, true, 3), (level.mStartCount, level.mIsBest, level.mBestPlayMoves));
+        Assert.Equal((3, true, 3), (level.mStarCount, level.mIsBest, level.mBestPlayMoves));
         Assert.Equal(3, CryptoPrefs.GetInt("StartCount_3"));
         Assert.True(CryptoPrefs.GetBool("IsBest_3"));
         Assert.Equal(3, CryptoPrefs.GetInt("BestPlayMoves_3"));

@@ -27,7 +27,7 @@ namespace DataOfBoard
         /// </summary>
         public string mFullID = "R";
         public BoardSnapshot mBoardSnapshot;
-		public Dictionary<byte, BlockMoveableData> mBlockMoveableDataList;
+		public Dictionary<byte, BlockMoveableData> mBlockMoveableDataDic;
         public DepthTreeNode mParent;
         public List<DepthTreeNode> mChildren = new List<DepthTreeNode>();
         public int mDepth;
@@ -49,7 +49,7 @@ namespace DataOfBoard
         {
             mBoardSnapshot = snapshot;
             mParent = parent;
-            mBlockMoveableDataList = blockMoveableDataDic;
+            mBlockMoveableDataDic = blockMoveableDataDic;
 
             if (mParent == null)
             {

@@ -153,7 +153,7 @@ namespace DataOfCategory
                 int totalStars = 0;
                 foreach (var kvp in mLevelDic)
                 {
-                    totalStars += kvp.Value.mStartCount;
+                    totalStars += kvp.Value.mStarCount;
                 }
                 totalStars += sExtraStars;
                 return totalStars;
@@ -190,7 +190,7 @@ namespace DataOfCategory
             // trigger an unlock.
             int preTotalStar = TotalStars;
             Level level = mLevelDic[levelID];
-            level.mStartCount = Mathf.Max(level.mStartCount, Mathf.Min(3, starCount));
+            level.mStarCount = Mathf.Max(level.mStarCount, Mathf.Min(3, starCount));
             level.mIsBest = level.mIsBest || isBest;
             if (level.mBestPlayMoves == 0 )
             {
@@ -217,7 +217,7 @@ namespace DataOfCategory
                 {
                     if (kvp.Value.mFirstPack != null)
                     {
-                        int unlockStarCount = kvp.Value.mFirstPack.mData.mUnlockStartCount;
+                        int unlockStarCount = kvp.Value.mFirstPack.mData.mUnlockStarCount;
                         // A category unlocks only when its first pack's threshold falls in
                         // (preTotal, curTotal]. With 10 stars before and 12 after, a threshold of
                         // 12 unlocks but 10 does not.
@@ -237,7 +237,7 @@ namespace DataOfCategory
                 Debug.LogError("No level with id: " + levelID);
                 return 0;
             }
-            return mLevelDic[levelID].mStartCount;
+            return mLevelDic[levelID].mStarCount;
         }
 
         public static bool GetLevelBest(ushort levelID)
@@ -266,7 +266,7 @@ namespace DataOfCategory
             {
                 if (kvp.Value.mFirstPack != null)
                 {
-                    int unlockStarCount = kvp.Value.mFirstPack.mData.mUnlockStartCount;
+                    int unlockStarCount = kvp.Value.mFirstPack.mData.mUnlockStarCount;
                     if (preTotalStar < unlockStarCount && curTotalStar >= unlockStarCount)
                     {
                         UnlockCategory(kvp.Key);
@@ -570,7 +570,7 @@ namespace DataOfCategory
     {
         public LevelData mData = null;
         public Pack mPack = null;
-        public int mStartCount = 0;
+        public int mStarCount = 0;
         public bool mIsBest = false;
         public int mBestPlayMoves = 0;
 
@@ -585,7 +585,7 @@ namespace DataOfCategory
 
         private void Load()
         {
-            mStartCount = CryptoPrefs.GetInt("StartCount_" + LevelID, 0);
+            mStarCount = CryptoPrefs.GetInt("StartCount_" + LevelID, 0);
             mIsBest = CryptoPrefs.GetBool("IsBest_" + LevelID, false);
             mBestPlayMoves = CryptoPrefs.GetInt("BestPlayMoves_" + LevelID, 0);
         }
@@ -593,9 +593,9 @@ namespace DataOfCategory
         public void Save()
         {
             // Default values are not written, so a stored value is never reset to zero by saving.
-            if (mStartCount > 0)
+            if (mStarCount > 0)
             {
-                CryptoPrefs.SetInt("StartCount_" + LevelID, mStartCount);
+                CryptoPrefs.SetInt("StartCount_" + LevelID, mStarCount);
             }
             if(mIsBest)
             {

@@ -2,7 +2,7 @@ namespace StaticData.Data
 {
     /// <summary>
     /// One row of StaticData/Pack.xml: a pack of levels mLevelStartID..mLevelEndID in a category
-    /// and group type. The names are StringMgr keys. The first pack's mUnlockStartCount is the
+    /// and group type. The names are StringMgr keys. The first pack's mUnlockStarCount is the
     /// star count that unlocks its category.
     /// </summary>
     public class PackData
@@ -14,6 +14,6 @@ namespace StaticData.Data
         public string mPackName = "";
         public ushort mLevelStartID;
         public ushort mLevelEndID;
-        public int mUnlockStartCount;
+        public int mUnlockStarCount;
     }
 }

@@ -46,7 +46,7 @@ namespace StaticData
                 data.mPackName = row.GetAttribute("PackName");
                 data.mLevelStartID = ushort.Parse(row.GetAttribute("LevelStartID"));
                 data.mLevelEndID = ushort.Parse(row.GetAttribute("LevelEndID"));
-                data.mUnlockStartCount = int.Parse(row.GetAttribute("UnlockStarCount"));
+                data.mUnlockStarCount = int.Parse(row.GetAttribute("UnlockStarCount"));
                 mPackDataMap.Add(ushort.Parse(row.GetAttribute("ID")), data);
             }
 
