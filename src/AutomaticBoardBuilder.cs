@@ -897,7 +897,7 @@ public class AutomaticBoardBuilder
                 for (byte col = 2; col <= outCell.mCol; col++)
                 {
                     CellData cellData = boardData.GetCell(exitRow, col);
-                    if (cellData.mBlockID == 0)
+                    if (cellData.mBlockID == CellData.EmptyCellID)
                     {
                         rightRowEmptyCellCount++;
                     }
@@ -1157,7 +1157,7 @@ public class AutomaticBoardBuilder
             for (byte row = 0; row < board.Row; row++)
             {
                 CellData cellData = board.GetCell(row, col);
-                if (cellData.mBlockID != 0)
+                if (cellData.mBlockID != CellData.EmptyCellID)
                 {
                     BlockData blockData = board.mBlockDic[cellData.mBlockID];
                     if (blockData.mType == EBlockType.V_2 || blockData.mType == EBlockType.V_3 || blockData.mType == EBlockType.V_4)

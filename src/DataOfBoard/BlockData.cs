@@ -57,7 +57,7 @@ namespace DataOfBoard
         {
             foreach (var cell in mCells)
             {
-                cell.mBlockID = 0;
+                cell.mBlockID = CellData.EmptyCellID;
             }
             mCells.Clear();
         }

@@ -325,7 +325,7 @@ namespace DataOfBoard
         {
             bool isEmpty = false;
             // Out-of-range cells report false, so board edges behave like occupied cells.
-            if (row < Row && col < Col && mBoardCells[row][col].mBlockID == 0)
+            if (row < Row && col < Col && mBoardCells[row][col].mBlockID == CellData.EmptyCellID)
             {
                 isEmpty = true;
             }
@@ -421,7 +421,7 @@ namespace DataOfBoard
                 var blockCells = mBlockDic[blockId].Cells;
                 foreach (var cell in blockCells)
                 {
-                    cell.mBlockID = 0;
+                    cell.mBlockID = CellData.EmptyCellID;
                 }
 
                 mBlockDic.Remove(blockId);
@@ -555,7 +555,7 @@ namespace DataOfBoard
                 var destCell = GetCell((byte) (cell.mRow + toRow), (byte) (cell.mCol + toCol));
                 // Cells the block already occupies count as free, so the block may land
                 // overlapping its old position.
-                if (destCell == null || (destCell.mBlockID != 0 && destCell.mBlockID != block.BlockID))
+                if (destCell == null || (destCell.mBlockID != CellData.EmptyCellID && destCell.mBlockID != block.BlockID))
                 {
                     canMove = false;
                     break;
@@ -588,7 +588,7 @@ namespace DataOfBoard
             foreach (var cell in atLeftTop.Cells)
             {
                 var destCell = GetCell((byte) (cell.mRow + toRow), (byte) (cell.mCol + toCol));
-                if (destCell.mBlockID != 0 && destCell.mBlockID != block.BlockID)
+                if (destCell.mBlockID != CellData.EmptyCellID && destCell.mBlockID != block.BlockID)
                 {
                     Debug.LogError("BoardData.DoBlockMoveWithoutCheck: Dest cell is not empty !!! Cells are corrupted");
                     return;
@@ -624,7 +624,7 @@ namespace DataOfBoard
                 }
 
                 var leftCell = GetCell(cell.mRow, (byte) (cell.mCol - 1));
-                if (leftCell.mBlockID != 0 && leftCell.mBlockID != blockID)
+                if (leftCell.mBlockID != CellData.EmptyCellID && leftCell.mBlockID != blockID)
                 {
                     canMove = false;
                     break;
@@ -666,7 +666,7 @@ namespace DataOfBoard
                 }
 
                 var rightCell = GetCell(cell.mRow, (byte) (cell.mCol + 1));
-                if (rightCell.mBlockID != 0 && rightCell.mBlockID != blockID)
+                if (rightCell.mBlockID != CellData.EmptyCellID && rightCell.mBlockID != blockID)
                 {
                     canMove = false;
                     break;
@@ -705,7 +705,7 @@ namespace DataOfBoard
                 }
 
                 var topCell = GetCell((byte) (cell.mRow - 1), cell.mCol);
-                if (topCell.mBlockID != 0 && topCell.mBlockID != blockID)
+                if (topCell.mBlockID != CellData.EmptyCellID && topCell.mBlockID != blockID)
                 {
                     canMove = false;
                     break;
@@ -745,7 +745,7 @@ namespace DataOfBoard
                 }
 
                 var bottomDownCell = GetCell((byte) (cell.mRow + 1), cell.mCol);
-                if (bottomDownCell.mBlockID != 0 && bottomDownCell.mBlockID != blockID)
+                if (bottomDownCell.mBlockID != CellData.EmptyCellID && bottomDownCell.mBlockID != blockID)
                 {
                     canMove = false;
                     break;
@@ -890,7 +890,7 @@ namespace DataOfBoard
              for (byte i = redBlock.Cells[0].mCol; i <= exitCell.mCol; i++)
              {
                  var cell = GetCell(redBlockRow, i);
-                 if (cell != null && cell.mBlockID != 0 &&
+                 if (cell != null && cell.mBlockID != CellData.EmptyCellID &&
                      cell.mBlockID != redBlock.BlockID)
                  {
                      return false;
@@ -933,7 +933,7 @@ namespace DataOfBoard
                                     }
 
                                     var leftCell = GetCell(cellData.mRow, (byte) (cellData.mCol - testDistance - 1));
-                                    if (leftCell.mBlockID != 0 && leftCell.mBlockID != blockID)
+                                    if (leftCell.mBlockID != CellData.EmptyCellID && leftCell.mBlockID != blockID)
                                     {
                                         breakFlag = true;
                                         break;
@@ -968,7 +968,7 @@ namespace DataOfBoard
                                     }
 
                                     var rightCell = GetCell(cellData.mRow, (byte) (cellData.mCol + testDistance + 1));
-                                    if (rightCell.mBlockID != 0 && rightCell.mBlockID != blockID)
+                                    if (rightCell.mBlockID != CellData.EmptyCellID && rightCell.mBlockID != blockID)
                                     {
                                         breakFlag = true;
                                         break;
@@ -1003,7 +1003,7 @@ namespace DataOfBoard
                                     }
 
                                     var topCell = GetCell((byte) (cellData.mRow - testDistance - 1), cellData.mCol);
-                                    if (topCell.mBlockID != 0 && topCell.mBlockID != blockID)
+                                    if (topCell.mBlockID != CellData.EmptyCellID && topCell.mBlockID != blockID)
                                     {
                                         breakFlag = true;
                                         break;
@@ -1038,7 +1038,7 @@ namespace DataOfBoard
                                     }
 
                                     var bottomCell = GetCell((byte) (cellData.mRow + testDistance + 1), cellData.mCol);
-                                    if (bottomCell.mBlockID != 0 && bottomCell.mBlockID != blockID)
+                                    if (bottomCell.mBlockID != CellData.EmptyCellID && bottomCell.mBlockID != blockID)
                                     {
                                         breakFlag = true;
                                         break;

@@ -20,7 +20,7 @@ namespace DataOfBoard
 
         public bool IsEmpty
         {
-            get { return mBlockID == 0; }
+            get { return mBlockID == EmptyCellID; }
         }
         
         public void CopyFrom(CellData otherCell)
