@@ -44,10 +44,10 @@ public class AdmobMgr : IAdMgr
 
     void UpdateConsentStatus()
     {
-        AndroidJavaClass cscs = new AndroidJavaClass("com.dorriza.Admob.ConsentMgr");
-        if (cscs != null)
+        AndroidJavaClass consentMgrClass = new AndroidJavaClass("com.dorriza.Admob.ConsentMgr");
+        if (consentMgrClass != null)
         {
-            cscs.CallStatic("UpdateConsentInfo", mPublisherID);
+            consentMgrClass.CallStatic("UpdateConsentInfo", mPublisherID);
         }
     }
 
@@ -81,10 +81,10 @@ public class AdmobMgr : IAdMgr
     //显示隐私政策选择框
     public static void ShowConsentForm()
     {
-        AndroidJavaClass cscs = new AndroidJavaClass("com.dorriza.Admob.ConsentMgr");
-        if (cscs != null)
+        AndroidJavaClass consentMgrClass = new AndroidJavaClass("com.dorriza.Admob.ConsentMgr");
+        if (consentMgrClass != null)
         {
-            cscs.CallStatic("ShowConsentForm");
+            consentMgrClass.CallStatic("ShowConsentForm");
         }
     }
 

@@ -126,17 +126,17 @@ public class Block : MonoBehaviour
             Debug.LogError("Board.CreateBlockItem: prefab not found! ");
             return null;
         }
-        GameObject thisBlockObj = GameObject.Instantiate<GameObject>(prefab);
-        thisBlockObj.name = "Clone_Block_" + mBlockData.BlockID;
+        GameObject cloneObj = GameObject.Instantiate<GameObject>(prefab);
+        cloneObj.name = "Clone_Block_" + mBlockData.BlockID;
 
-        Block thisBlock = thisBlockObj.GetComponent<Block>();
-        thisBlock.LoadBlockData(mBlockData);
+        Block cloneBlock = cloneObj.GetComponent<Block>();
+        cloneBlock.LoadBlockData(mBlockData);
 
-        thisBlockObj.transform.parent = transform.parent;
-        thisBlockObj.transform.localScale = transform.localScale;
-        thisBlockObj.transform.localPosition = transform.localPosition;
+        cloneObj.transform.parent = transform.parent;
+        cloneObj.transform.localScale = transform.localScale;
+        cloneObj.transform.localPosition = transform.localPosition;
 
-        return thisBlock;
+        return cloneBlock;
     }
 
 	public static GameObject GetBlockPrefab(GlobalDefine.EBlockType type)

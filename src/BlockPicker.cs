@@ -271,8 +271,7 @@ public class BlockPicker : MonoBehaviour {
         RaycastHit[] hitInfos = Physics.RaycastAll(Camera.main.ScreenPointToRay(mousePosition), 1000,blockLayer);
         if (hitInfos.Length > 0)
         {
-            Block block = hitInfos[0].collider.gameObject.GetComponent<Block>();
-            return block;
+            return hitInfos[0].collider.gameObject.GetComponent<Block>();
         }
 
         return null;

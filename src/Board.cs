@@ -111,7 +111,7 @@ public class Board : MonoBehaviour
         boardLocalHeight = Block.mBlockLocalUnitSize * row;
 
         Vector3 newPos = leftBoartderCollider.transform.localPosition;
-        newPos.x = -boardLocalWidth / 2 - leftBoartderCollider.size.x / 2; ;
+        newPos.x = -boardLocalWidth / 2 - leftBoartderCollider.size.x / 2;
         leftBoartderCollider.transform.localPosition = newPos;
 
         newPos = rightBoartderCollider.transform.localPosition;
@@ -223,13 +223,13 @@ public class Board : MonoBehaviour
         SpriteRenderer sr = blockGO.GetComponent<SpriteRenderer>();
         // Scale is based on the sprite's shorter side so that side spans one cell; for SQ_2 that
         // side is halved first.
-        float _bugSize = Mathf.Min(sr.bounds.size.x, sr.bounds.size.y);
+        float spriteSize = Mathf.Min(sr.bounds.size.x, sr.bounds.size.y);
         if(blockData.mType == GlobalDefine.EBlockType.SQ_2)
         {
-            _bugSize /= 2;
+            spriteSize /= 2;
         }
         // Sprite bounds are read at unit scale, before the final scale is applied.
-        blockGO.transform.localScale = Vector3.one * Block.mBlockWorldUnitSize / _bugSize;
+        blockGO.transform.localScale = Vector3.one * Block.mBlockWorldUnitSize / spriteSize;
         blockGO.transform.localPosition = block.CalculateBlockLocalPosition();
 
         return block;
@@ -598,9 +598,9 @@ public class Board : MonoBehaviour
     {
         // The colour index is the category's position in its group, capped at 4.
         int colorMaxIndex = 4;
-	    int curLevelIndexInCategory = LevelCategoryPackMgr.GetCategory(categoryID).IndexInGroupType();
+	    int categoryIndexInGroup = LevelCategoryPackMgr.GetCategory(categoryID).IndexInGroupType();
 
-        return Mathf.Min(colorMaxIndex, curLevelIndexInCategory);
+        return Mathf.Min(colorMaxIndex, categoryIndexInGroup);
     }
 
 }

@@ -30,8 +30,8 @@ public class BoardHashLibrary
 				using BinaryReader br = new BinaryReader(new FileStream(f, FileMode.Open));
 				// File layout: an Int32 entry count, then that many Int32 hash plus Int16 steps
 				// pairs.
-				int num = br.ReadInt32 ();
-				for (int i = 0; i < num; i++) 
+				int count = br.ReadInt32 ();
+				for (int i = 0; i < count; i++) 
 				{
 					int hash = br.ReadInt32 ();
 					short steps = br.ReadInt16 () ;
@@ -57,7 +57,7 @@ public class BoardHashLibrary
 			return;
 		// Writes on a pool thread while holding the dictionary lock, so Add, Delete and CheckHash
 		// wait until it finishes.
-		ThreadPool.QueueUserWorkItem( obj =>{ 
+		ThreadPool.QueueUserWorkItem( state =>{ 
 			lock ( mData )
 			{
 				try 

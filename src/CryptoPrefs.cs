@@ -98,11 +98,11 @@ public class CryptoPrefs
 		
 		ICryptoTransform cTransform = rijndaelKey.CreateDecryptor (keyArray, ivArray);
 		
-		byte[] toEncryptArray = Convert.FromBase64String (encString);
+		byte[] encryptedArray = Convert.FromBase64String (encString);
 		// Ciphertext is never shorter than the plaintext, so this buffer fits; unused tail bytes
 		// stay zero and are trimmed.
-		byte[] resultArray = new byte[toEncryptArray.Length];
-		MemoryStream mStream = new MemoryStream (toEncryptArray);
+		byte[] resultArray = new byte[encryptedArray.Length];
+		MemoryStream mStream = new MemoryStream (encryptedArray);
 		CryptoStream cStream = new CryptoStream (mStream, cTransform, CryptoStreamMode.Read);
 		cStream.Read (resultArray, 0, resultArray.Length);
 		return Encoding.UTF8.GetString(resultArray).TrimEnd('\0');

@@ -16,6 +16,6 @@ public class EffectCreator
             Debug.LogError("EffectCreator.CreateEffect: no effect prefab named " + name + " in Prefabs/Effects");
             return null;
         }
-        return (GameObject)Object.Instantiate(prefab);
+        return Object.Instantiate(prefab);
     }
 }

@@ -112,12 +112,12 @@ public class GS_Game : LogicStateBase
 	private void OnBlockPutDown(object param)
 	{
 		BoardSnapshot boardSnapshot = GameLogic.mInstance.mBoard.mBoardData.CreateSnapshot();
-		string text = (string)param;
+		string putdownParam = (string)param;
 		// A drop is not counted as a move if the board equals the last snapshot, or if it repeats
 		// the same block and axis tag as the previous counted drop. Consecutive drags of one block
 		// along one axis therefore count once. The last history entry then takes the board as it is,
 		// and the red block on the exit still wins.
-		if (this.mHistoryList.Count > 0 && (this.mHistoryList[this.mHistoryList.Count - 1].IsEqual(boardSnapshot) || this.mLastPutdownParam == text))
+		if (this.mHistoryList.Count > 0 && (this.mHistoryList[this.mHistoryList.Count - 1].IsEqual(boardSnapshot) || this.mLastPutdownParam == putdownParam))
 		{
 			this.mHistoryList[this.mHistoryList.Count - 1] = boardSnapshot;
 			if (GameLogic.mInstance.mBoard.mBoardData.GetRedBlock().HasCell(GameLogic.mInstance.mBoard.mBoardData.GetExitCell()))
@@ -126,7 +126,7 @@ public class GS_Game : LogicStateBase
 			}
 			return;
 		}
-		this.mLastPutdownParam = text;
+		this.mLastPutdownParam = putdownParam;
 		this.mCurMoves++;
 		this.UpdateMovesText();
 		this.mHistoryList.Add(boardSnapshot);
@@ -191,8 +191,7 @@ public class GS_Game : LogicStateBase
 		// snapshot is kept.
 		if (this.mHistoryList.Count > 1)
 		{
-			List<BoardSnapshot> list = this.mHistoryList;
-			BoardSnapshot boardSnapshot = list[list.Count - 2];
+			BoardSnapshot boardSnapshot = this.mHistoryList[this.mHistoryList.Count - 2];
 			this.mHistoryList.RemoveAt(this.mHistoryList.Count - 1);
 			BoardData boardData = BoardData.CreateFromSnapshot(boardSnapshot);
 			// A snapshot holds only block positions, so the solution data and step count are

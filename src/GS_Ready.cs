@@ -22,8 +22,8 @@ public class GS_Ready : LogicStateBase
 		this.m_CurMovesText.text = "0/" + count.ToString();
 		// The displayed level number is relative to its category. The category's first level shows
 		// as 1.
-		int num = 1 + (int)GameLogic.mCurLevelData.mData.mID - (int)GameLogic.mCurLevelData.mPack.mCategory.mStartLevelID;
-		this.m_LevelText.text = num.ToString();
+		int levelNumber = 1 + (int)GameLogic.mCurLevelData.mData.mID - (int)GameLogic.mCurLevelData.mPack.mCategory.mStartLevelID;
+		this.m_LevelText.text = levelNumber.ToString();
 		int levelStars = DataOfCategory.LevelCategoryPackMgr.GetLevelStars(GameLogic.mCurLevelData.LevelID);
 		for (int i = 0; i < this.m_Stars.Length; i++)
 		{

@@ -127,9 +127,9 @@ public class GS_Result : LogicStateBase
 		this.m_Win_Moves.SetActive(false);
 		this.m_Win_Best.SetActive(false);
 		this.m_Win_Perfect.SetActive(false);
-		foreach (GameObject bm in this.m_Win_BottomButtons)
+		foreach (GameObject button in this.m_Win_BottomButtons)
 		{
-			bm.SetActive(false);
+			button.SetActive(false);
 		}
 		this.m_Win_AutoNextLevelProgress.value = 0f;
 		this.m_Win_ShakeGiftPanel.SetActive(false);
@@ -177,16 +177,15 @@ public class GS_Result : LogicStateBase
 			sortedShowStars.Add(this.m_Win_Stars[2]);
 		}
 		int starIdx = 0;
-		foreach (GameObject i in sortedShowStars)
+		foreach (GameObject star in sortedShowStars)
 		{
-			i.SetActive(true);
+			star.SetActive(true);
 			GameObject glowObj = EffectCreator.CreateEffect("StarGlow");
-			Vector3 pos = i.transform.position;
+			Vector3 pos = star.transform.position;
 			pos.z -= 0.5f;
 			glowObj.transform.position = pos;
 			this.m_Win_NeedToHideWhenOpenGift.Add(glowObj);
-			int num = starIdx;
-			starIdx = num + 1;
+			starIdx++;
 			SoundMgr.PlaySoundEffect("StarShow" + starIdx, 1f);
 			yield return new WaitForSeconds(0.3f);
 		}
@@ -210,9 +209,9 @@ public class GS_Result : LogicStateBase
 			SoundMgr.PlaySoundEffect("Lose", 1f);
 		}
 		yield return new WaitForSeconds(0.3f);
-		foreach (GameObject k in this.m_Win_BottomButtons)
+		foreach (GameObject button in this.m_Win_BottomButtons)
 		{
-			k.SetActive(true);
+			button.SetActive(true);
 		}
 		PassLevelRewardMgr.OnNewLevelPassed();
 		// When a rewarded ad is available, every fifth level gets the shake-gift panel and other
@@ -322,16 +321,16 @@ public class GS_Result : LogicStateBase
 			SoundMgr.PlaySoundEffect("ShakePhone", 1f);
 			this.m_Win_OpenGiftPanel.SetActive(true);
 			this.m_Win_ShakeGiftPanel.SetActive(false);
-			foreach (GameObject gameObject in this.m_Win_NeedToHideWhenOpenGift)
+			foreach (GameObject hideObj in this.m_Win_NeedToHideWhenOpenGift)
 			{
-				gameObject.SetActive(false);
+				hideObj.SetActive(false);
 			}
 			// Glows are restored and auto-advance starts only when the gift panel closes.
 			OpenGiftPanel.mActionWhenClose = delegate
 			{
-				foreach (GameObject gameObject2 in this.m_Win_NeedToHideWhenOpenGift)
+				foreach (GameObject hideObj in this.m_Win_NeedToHideWhenOpenGift)
 				{
-					gameObject2.SetActive(true);
+					hideObj.SetActive(true);
 				}
 				base.StartCoroutine(this.StartAutoNextLevel());
 			};
@@ -352,7 +351,7 @@ public class GS_Result : LogicStateBase
 		{
 			while (this.m_Win_AutoNextLevelProgress.value < 1f)
 			{
-				this.m_Win_AutoNextLevelProgress.value += Time.deltaTime / 3f;
+				this.m_Win_AutoNextLevelProgress.value += Time.deltaTime / GS_Result.mAutoNextLevelDelayTime;
 				yield return null;
 			}
 			this.OnNextBtn();

@@ -54,18 +54,18 @@ public class GameLogic : LogicStateMachine
 
 	private void OnBlockPutDown(BlockDragInfo dragInfo, byte atRow, byte atCol)
 	{
-		string text = dragInfo.mFromBlock.mBlockData.BlockID.ToString();
+		string putdownParam = dragInfo.mFromBlock.mBlockData.BlockID.ToString();
 		// A drop is tagged with the block id plus "|v" for a row change or "|h" for a column
 		// change. A drop with neither change has no suffix.
 		if (dragInfo.mFromRow != atRow)
 		{
-			text += "|v";
+			putdownParam += "|v";
 		}
 		else if (dragInfo.mFromCol != atCol)
 		{
-			text += "|h";
+			putdownParam += "|h";
 		}
-		EventMgr.FireEvent("OnBlockPutDown", text);
+		EventMgr.FireEvent("OnBlockPutDown", putdownParam);
 	}
 
 	public static void LoadLevel(ushort levelID)
@@ -94,16 +94,16 @@ public class GameLogic : LogicStateMachine
 			// Star rating is measured against the stored solution length. With a 10-move solution,
 			// 12 moves or fewer earn 3 stars, 13 to 15 earn 2 stars, and 16 or more earn 1 star.
 			// Only 10 moves or fewer counts as best.
-			int count = this.mBoard.mBoardData.mBoardMoves.mBlockMoveDataList.Count;
-			if (moves <= count + 2)
+			int solutionMoves = this.mBoard.mBoardData.mBoardMoves.mBlockMoveDataList.Count;
+			if (moves <= solutionMoves + 2)
 			{
 				this.mCurPlayStars = 3;
-				if (moves <= count)
+				if (moves <= solutionMoves)
 				{
 					this.mCurPlayIsBestMoves = true;
 				}
 			}
-			else if (moves <= count + 5)
+			else if (moves <= solutionMoves + 5)
 			{
 				this.mCurPlayStars = 2;
 			}

@@ -135,11 +135,11 @@ public class IAPManager : MonoBehaviour {
             // and logged.
             string[] parts = ((string)param).Split("|".ToCharArray());
             string productID = parts[0];
-            float priceStr = float.Parse(parts[1]);
+            float price = float.Parse(parts[1]);
             var iapData = GetIAPDataByID(productID);
             if (iapData != null)
             {
-                iapData.mPrice = priceStr;
+                iapData.mPrice = price;
                 EventMgr.FireEvent("ItemPriceUpdated");
             }
             else

@@ -11,16 +11,16 @@ public class LevelInfoUI : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		ushort mCategoryID = GameLogic.mCurLevelData.mPack.mCategory.mCategoryID;
+		ushort categoryID = GameLogic.mCurLevelData.mPack.mCategory.mCategoryID;
 		try
 		{
 			if (StaticData.StringMgr.IsChinese)
 			{
-				this.m_CategoryNameImage.sprite = H.GetResourceSprite("CategoryName_" + mCategoryID + "_cn", "CategoryNameInGame");
+				this.m_CategoryNameImage.sprite = H.GetResourceSprite("CategoryName_" + categoryID + "_cn", "CategoryNameInGame");
 			}
 			else
 			{
-				this.m_CategoryNameImage.sprite = H.GetResourceSprite("CategoryName_" + mCategoryID + "_en", "CategoryNameInGame");
+				this.m_CategoryNameImage.sprite = H.GetResourceSprite("CategoryName_" + categoryID + "_en", "CategoryNameInGame");
 			}
 		}
 		catch

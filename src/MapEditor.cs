@@ -954,19 +954,19 @@ public class MapEditor : MonoBehaviour
                     {
                         Debug.Log("开始计算关卡" + levelId);
                         var moveList = new List<BoardSnapshot>();
-                        var board1 = AutomaticBoardBuilder.BuildABoard(levelData.mUnlockMoveCnt,
+                        var builtData = AutomaticBoardBuilder.BuildABoard(levelData.mUnlockMoveCnt,
                             (byte)levelData.mRow, (byte)levelData.mCol,
                             moveList,
                             GetExcludedTypes(levelData));
-                        if (board1 != null)
+                        if (builtData != null)
                         {
                             Debug.Log("关卡计算完成" + levelId);
-                            board1.mBoardMoves = BoardMoves.CreateFromSnapshotList(moveList);
+                            builtData.mBoardMoves = BoardMoves.CreateFromSnapshotList(moveList);
 
                             BinaryWriter writer = IOHelper.CreateFileStreamWriter("Assets/Resources/Levels/" + levelId + ".bytes", FileMode.Create);
                             if (writer != null)
                             {
-                                board1.WriteToStream(writer);
+                                builtData.WriteToStream(writer);
                                 writer.Close();
 
                                 Debug.Log("<color=green>关卡已保存:</color>" + levelId);
@@ -1051,10 +1051,10 @@ public class MapEditor : MonoBehaviour
         // at least one snapshot as the base.
         if (this.mSnapshotList.Count > 1)
         {
-            var lastSnapShot = this.mSnapshotList[this.mSnapshotList.Count - 2];
+            var previousSnapshot = this.mSnapshotList[this.mSnapshotList.Count - 2];
             this.mSnapshotList.RemoveAt(this.mSnapshotList.Count - 1);
             var data = new BoardData();
-            data.LoadFromSnapshot(lastSnapShot);
+            data.LoadFromSnapshot(previousSnapshot);
             this.mBoard.LoadBoardData(data, false);
         }
     }
@@ -1106,7 +1106,7 @@ public class MapEditor : MonoBehaviour
             if (mThreadCount < threadCount)
             {
                 this.mThreadCount++;
-                System.Threading.ThreadPool.QueueUserWorkItem((obj) =>
+                System.Threading.ThreadPool.QueueUserWorkItem((state) =>
                 {
 
                     ushort lvID = 0;
@@ -1303,18 +1303,18 @@ public class MapEditor : MonoBehaviour
         while (iter.MoveNext())
         {
             var levelData = iter.Current.Value;
-            var bts = DataOfBoard.BoardData.GetCanUseBlockTypeStringFromLevelData(levelData.mUseBlockTyps);
+            var blockTypeString = DataOfBoard.BoardData.GetCanUseBlockTypeStringFromLevelData(levelData.mUseBlockTyps);
             var lvData = BoardLoader.LoadBoardDataFromFile(iter.Current.Key);
             // A level is replaced when its file is missing or its columns, solution move count or
             // block types differ from its level data; the existing file, if any, is recycled
             // first.
             if (lvData == null || lvData.Col != levelData.mCol || lvData.mBoardMoves.mBlockMoveDataList.Count != levelData.mUnlockMoveCnt ||
-                lvData.GetUsedBlockTypeString() != bts)
+                lvData.GetUsedBlockTypeString() != blockTypeString)
             {
                 RecycleLevel(iter.Current.Key);
 
                 //从回收站拿
-                string fromPath = System.IO.Directory.GetCurrentDirectory() + "/RecycledLevels/" + levelData.mCol + "/" + bts + "/" + levelData.mUnlockMoveCnt + "/";
+                string fromPath = System.IO.Directory.GetCurrentDirectory() + "/RecycledLevels/" + levelData.mCol + "/" + blockTypeString + "/" + levelData.mUnlockMoveCnt + "/";
 
 
                 if (System.IO.Directory.Exists(fromPath))

@@ -40,8 +40,8 @@ public class OnlineTimeGetGiftPanel : MonoBehaviour
 
         // Random.Range with ints excludes the maximum, so the roll is 1..99. Stars come up 25
         // times in 99, hints otherwise.
-        int tableRow = UnityEngine.Random.Range(1,100);
-        if (tableRow  <= 25)
+        int typeRoll = UnityEngine.Random.Range(1,100);
+        if (typeRoll <= 25)
         {
             mItemType = "star";
             m_ItemIcon.sprite = mStarSprite;

@@ -6,7 +6,7 @@ public class OnlineTimeMainButton : MonoBehaviour
     public Text m_TimeText;
     public GameObject m_OpenSign;
     private Vector3 mMouseDownScreenPos;
-    private Vector3 mMouseDownPosAndButtonPosDiffInWorld;
+    private Vector3 mMouseDownPosAndButtonPosDiffOnScreen;
     private bool mIsMouseDown = false;
     private float mTimeFlies = 0;
 
@@ -63,7 +63,7 @@ public class OnlineTimeMainButton : MonoBehaviour
             {
                 // Dragging is vertical only: x stays pinned to the press position.
                 pointerPosition.x = mMouseDownScreenPos.x;
-                Vector3 buttonPosInWorld = pointerPosition + mMouseDownPosAndButtonPosDiffInWorld;
+                Vector3 buttonScreenPos = pointerPosition + mMouseDownPosAndButtonPosDiffOnScreen;
 
                 if(mButtonRectTransform == null)
                 {
@@ -73,8 +73,8 @@ public class OnlineTimeMainButton : MonoBehaviour
                 // This reverses the mapping in OnMouseDown. It assumes the parent fills the screen
                 // with its origin at the center. On a 1080-wide parent and a 2160-wide screen,
                 // screen x 1080 maps to local x 0.
-                Vector3 newPos = new Vector3(buttonPosInWorld.x * mParentRectTransform.rect.width / Screen.width - mParentRectTransform.rect.width/2,
-                                    buttonPosInWorld.y * mParentRectTransform.rect.height / Screen.height - mParentRectTransform.rect.height / 2, 0);
+                Vector3 newPos = new Vector3(buttonScreenPos.x * mParentRectTransform.rect.width / Screen.width - mParentRectTransform.rect.width/2,
+                                    buttonScreenPos.y * mParentRectTransform.rect.height / Screen.height - mParentRectTransform.rect.height / 2, 0);
                 mButtonRectTransform.localPosition = newPos;
             }
         }
@@ -91,11 +91,11 @@ public class OnlineTimeMainButton : MonoBehaviour
         }
         // Local position to screen pixels. The stored offset keeps the grab point under the finger
         // while dragging.
-        Vector3 buttonPosInWorld = new Vector3((mParentRectTransform.rect.width/2 + mButtonRectTransform.localPosition.x) * Screen.width/mParentRectTransform.rect.width,
+        Vector3 buttonScreenPos = new Vector3((mParentRectTransform.rect.width/2 + mButtonRectTransform.localPosition.x) * Screen.width/mParentRectTransform.rect.width,
                                 (mParentRectTransform.rect.height / 2 + mButtonRectTransform.localPosition.y) * Screen.height / mParentRectTransform.rect.height, 0);
-        mMouseDownPosAndButtonPosDiffInWorld = buttonPosInWorld - mMouseDownScreenPos;
+        mMouseDownPosAndButtonPosDiffOnScreen = buttonScreenPos - mMouseDownScreenPos;
         Debug.Log("MouseDownScreenPos:" + mMouseDownScreenPos.x + "|" + mMouseDownScreenPos.y);
-        Debug.Log("MouseDownButtonScreenPos:" + buttonPosInWorld.x + "|" + buttonPosInWorld.y);
+        Debug.Log("MouseDownButtonScreenPos:" + buttonScreenPos.x + "|" + buttonScreenPos.y);
 
     }
 

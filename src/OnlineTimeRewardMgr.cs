@@ -107,7 +107,7 @@ public class OnlineTimeRewardMgr : MonoBehaviour
         {//out lvchoose
             // This stops every coroutine on this manager, so only one button move runs at a time.
             this.StopAllCoroutines();
-            StartCoroutine(_MoveMainButtonToYPos((float)45/UIAdapter.ScreenRatioChangedValue));
+            StartCoroutine(_MoveMainButtonToYPos(45f / UIAdapter.ScreenRatioChangedValue));
         }
         else if (message == "MenuLevel")
         {//in lvchoose

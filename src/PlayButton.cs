@@ -59,7 +59,7 @@ public class PlayButton : MonoBehaviour {
             disPos.y = 0;
             disPos.z = 0;
 
-            float value = ((float)disPos.x / Screen.width) * mCanvasWidth;
+            float value = (disPos.x / Screen.width) * mCanvasWidth;
             Vector3 pos = mMouseDownButtonPos;
             pos.x += value;
             mRectTranform.anchoredPosition3D = pos;

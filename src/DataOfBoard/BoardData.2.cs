@@ -175,8 +175,8 @@ namespace DataOfBoard
                     // fills mBoardCells[row][col] rather than a new cell.
                     rowList.Add(new CellData(rowIndex, colIndex));
 
-                    ushort blockID = br.ReadUInt16();
-                    CellFromIntvalue(blockID, true, rowIndex, colIndex);
+                    ushort cellValue = br.ReadUInt16();
+                    CellFromIntvalue(cellValue, true, rowIndex, colIndex);
                 }
             }
 
@@ -232,9 +232,9 @@ namespace DataOfBoard
                     {
                         rowList.Add(new CellData(rowIndex, colIndex));
 
-                        ushort blockID = snapshot.mData[dataIndex];
+                        ushort cellValue = snapshot.mData[dataIndex];
                         dataIndex++;
-                        CellFromIntvalue(blockID, true, rowIndex, colIndex);
+                        CellFromIntvalue(cellValue, true, rowIndex, colIndex);
                     }
                 }
             }
@@ -248,9 +248,9 @@ namespace DataOfBoard
                     var rowList = mBoardCells[rowIndex];
                     for (byte colIndex = 0; colIndex < col; colIndex++)
                     {
-                        ushort blockID = snapshot.mData[dataIndex];
+                        ushort cellValue = snapshot.mData[dataIndex];
                         dataIndex++;
-                        CellFromIntvalue(blockID, true, rowIndex, colIndex);
+                        CellFromIntvalue(cellValue, true, rowIndex, colIndex);
                     }
                 }
             }
@@ -837,18 +837,18 @@ namespace DataOfBoard
                 return null;
             }
 
-            byte rowIndex = Row;
+            byte rowCount = Row;
             byte redBlockRow = 0;
-            if (rowIndex % 2 == 0)
+            if (rowCount % 2 == 0)
             {
                 // The exit row is the middle row, rounding up for even counts. 6 rows give index
                 // 2, 5 rows give index 2, and 4 rows give index 1. The column is always the
                 // rightmost one.
-                redBlockRow = (byte) (rowIndex / 2 - 1);
+                redBlockRow = (byte) (rowCount / 2 - 1);
             }
             else
             {
-                redBlockRow = (byte) ((rowIndex - 1) / 2);
+                redBlockRow = (byte) ((rowCount - 1) / 2);
             }
 
             byte colIndex = (byte) (Col - 1);

@@ -550,18 +550,18 @@ namespace DataOfCategory
         {
             get
             {
-                int i = -1;
+                int foundIndex = -1;
                 int index = 0;
                 foreach (var pack in mCategory.mPackList)
                 {
                     if (pack == this)
                     {
-                        i = index;
+                        foundIndex = index;
                         break;
                     }
                     index++;
                 }
-                return i;
+                return foundIndex;
             }
         }
     }
